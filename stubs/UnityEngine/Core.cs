@@ -225,6 +225,11 @@ namespace UnityEngine
 			return components.OfType<T>().FirstOrDefault();
 		}
 
+		public T[] GetComponents<T>()
+		{
+			return components.OfType<T>().ToArray();
+		}
+
 		public T GetComponentInChildren<T>(bool includeInactive = false)
 		{
 			return GetComponentsInChildren<T>(includeInactive).FirstOrDefault();
