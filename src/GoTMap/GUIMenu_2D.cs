@@ -1804,7 +1804,7 @@ namespace GoTMap
 
                 newZoneObject.name = charData.NAME;
                 int tempID = charData.CHARACTER_ID;
-                newZoneObject.GetComponentInChildren<Button>().onClick.AddListener(() => getCharInfo(tempID, false));
+                newZoneObject.GetComponentInChildren<Button>(true).onClick.AddListener(() => getCharInfo(tempID, false));
 
                 Image image = newZoneObject.transform.GetChild(0).transform.GetChild(0).gameObject.GetComponent<Image>();
                 if (charData.PORTRAIT == "unknown")
@@ -1817,7 +1817,7 @@ namespace GoTMap
                     image.sprite = characterAssetBundle.LoadAsset<Sprite>(charData.PORTRAIT);
                 }
 
-                TextMeshProUGUI desc = newZoneObject.GetComponentInChildren<TextMeshProUGUI>();
+                TextMeshProUGUI desc = newZoneObject.GetComponentInChildren<TextMeshProUGUI>(true);
                 desc.text = "<size=15><b>" + charData.NAME + "</b>";
                 if (charData.DEAD == "1")
                 {
