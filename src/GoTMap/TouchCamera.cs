@@ -101,6 +101,12 @@ namespace GoTMap{
 		}
 
         public void changeOrientation(DeviceOrientation orientation) {
+            // The panels' collapsed heights are chosen by this; face up or down keeps the last one.
+            if (orientation == DeviceOrientation.LandscapeLeft || orientation == DeviceOrientation.LandscapeRight) {
+                guiScript.currentOrientation = "Landscape";
+            } else if (orientation == DeviceOrientation.Portrait || orientation == DeviceOrientation.PortraitUpsideDown) {
+                guiScript.currentOrientation = "Portrait";
+            }
             guiScript.resizeCharacters();
         }
 
