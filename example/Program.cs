@@ -238,6 +238,7 @@ namespace GoTMap.Example
 			{
 				["screens"] = string.Join(" | ", new[] { scene.screenView, scene.singleScreenView, scene.panelView }.Select(v => v.name + " " + v.materialScreen[v.currentScreen].name)),
 				["progress"] = scene.progress.currentProgress.ToString(CultureInfo.InvariantCulture),
+				["drawer"] = Scene.Get<MaterialNavDrawer>(scene.gui, "navDrawer").gameObject.activeSelf ? "open" : "closed",
 				["camera"] = "zoom " + scene.zoom.Zoom.ToString("0.###", CultureInfo.InvariantCulture) + " at " + scene.cameraPivot.transform.position,
 			};
 			foreach (var pair in state.Where(p => !states.TryGetValue(p.Key, out string before) || before != p.Value))

@@ -1,11 +1,11 @@
 -- A few invented rows, so that every job has something to show.
 insert into xxgot_towns values
- (1, 'HAR', 'Castle', 0, 1, 2, 3, 0),
- (2, 'SAL', 'City', 0, 1.5, -5, 2, 0),
+ (1, 'HAR', 'Castle', 0, 1, 0.5, 2, 0),
+ (2, 'SAL', 'City', 0, 1.5, -1, 1, 0),
  (3, 'BRA', 'Town', 0, 1, 1, -2, 0),
- (4, 'CAI', 'Ruins', 0, 1, -3, -4, 0),
- (5, 'FEN', 'Village', 0, 1, 4, 1, 0),
- (6, 'TID', 'Holdfast', 1, 1, -1, 6, 0),
+ (4, 'CAI', 'Ruins', 0, 1, -1.2, -2.5, 0),
+ (5, 'FEN', 'Village', 0, 1, 1.2, 0.5, 0),
+ (6, 'TID', 'Holdfast', 1, 1, -1.2, 2.2, 0),
  (7, 'LOS', 'Village', 0, 1, null, null, null);
 insert into xxgot_towns_tl values
  ('HAR', 'English', 'Harrowgate', 'A grey castle over the northern pass.'),
@@ -19,7 +19,7 @@ insert into xxgot_towns_tl values
 insert into xxgot_areas values
  ('GRE', 'Forest', -8, 5, 0, 10, 'Serif', 'SerifOutline', 0, 0.2),
  ('SEA', 'Sea', 10, -8, 0, 20, 'Serif', 'SerifOutline', 15, 0.1),
- ('ASH', 'Mountains', -10, -10, 0, 12, 'Serif', 'SerifOutline', -10, 0.15),
+ ('ASH', 'Mountains', 0, -1, 0, 12, 'Serif', 'SerifOutline', -10, 0.15),
  ('MIR', 'Swamp', 6, 6, 0, 6, 'Serif', 'SerifOutline', 0, 0);
 insert into xxgot_areas_tl values
  ('GRE', 'English', 'The Greywood', 'Old trees where the roads give out.'),
@@ -45,8 +45,8 @@ insert into xxgot_characters_quotes values
  (1, 1, null, 'The pass is mine to keep.', 'Season 1, Episode 2'),
  (1, 4, 0, 'Who walks the reeds at night?', 'The Salt Crown');
 insert into xxgot_locations values
- (1, 'Harrowgate', 2, 3, 0),
- (2, 'Saltmere', -5, 2, 0),
+ (1, 'Harrowgate', 0.5, 2, 0),
+ (2, 'Saltmere', -1, 1, 0),
  (3, 'Brackenford', 1, -2, 0);
 insert into xxgot_seasons values (1, '1', 2031, 's1'), (2, '2', 2032, 's2');
 insert into xxgot_seasons_tl values (1, 'English', 'The first season.'), (2, 'English', 'The second season.');
