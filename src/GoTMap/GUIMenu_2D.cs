@@ -1149,7 +1149,7 @@ namespace GoTMap
         IEnumerator resizeCharCoroutine()
         {
             yield return null;
-            for (int i = 0; i < characterID.Length; i++)
+            for (int i = 0; i < characters.Count; i++)
             {
                 try
                 {
