@@ -158,11 +158,11 @@ namespace GoTMap.Example
 			throw new ArgumentException("no scene script has " + text);
 		}
 
-		/// <summary>Clicks the Button of the active object with that name (the last one when several have it).</summary>
+		/// <summary>Clicks the Button of the first active object with that name that has one.</summary>
 		private static void Press(string name)
 		{
-			GameObject target = Find(name);
-			Button button = target.GetComponentInChildren<Button>() ?? throw new ArgumentException(name + " has no button");
+			GameObject target = Engine.SceneObjects().FirstOrDefault(g => g.name == name && g.GetComponentInChildren<Button>() != null) ?? throw new ArgumentException("no active button is named " + name);
+			Button button = target.GetComponentInChildren<Button>();
 			EventSystem.current.SetSelectedGameObject(target);
 			button.onClick.Invoke();
 		}

@@ -30,6 +30,16 @@ namespace GoTMap.Tests
 			new Commands(scene).Run(command);
 		}
 
+		/// <summary>The text of a GUIMenu_2D field: a Text, a TextMeshProUGUI or an object holding one.</summary>
+		protected string TextOf(string field)
+		{
+			object value = Scene.Get<object>(scene.gui, field);
+			Component text = value is GameObject holder ? (Component)holder.GetComponent<UnityEngine.UI.Text>() ?? holder.GetComponent<TMPro.TMP_Text>() : (Component)value;
+			return text is UnityEngine.UI.Text label ? label.text : ((TMPro.TMP_Text)text).text;
+		}
+
+		protected GameObject Field(string field) => Scene.Get<GameObject>(scene.gui, field);
+
 		public void Dispose()
 		{
 			Engine.Reset();

@@ -40,6 +40,9 @@ insert into xxgot_characters_tl values
  (3, 'English', 'A wandering teller.', 'https://wiki.example/Osric', 'An old man with many tales.', 'No one knows where he came from.'),
  (4, 'English', 'A reed cutter.', 'https://wiki.example/Tamsin_Reed', 'A reed cutter of Fennick.', 'She saw the boats burn.'),
  (5, 'English', 'A hedge knight.', 'https://wiki.example/Corwin_Dale', 'A knight without a lord.', 'He sold his sword in three wars.');
+-- Twenty more, so that the character list is long enough to collapse and expand entries on scrolling.
+insert into xxgot_characters select 5 + n, 'Soldier ' || n, 'soldier', null from (with recursive c(n) as (select 1 union all select n + 1 from c where n < 20) select n from c);
+insert into xxgot_characters_tl select 5 + n, 'English', 'A soldier of Saltmere.', null, 'One of the guard.', '' from (with recursive c(n) as (select 1 union all select n + 1 from c where n < 20) select n from c);
 insert into xxgot_characters_quotes values
  (1, 1, 2, 'Hold the gate until dawn.', 'Season 1, Episode 1'),
  (1, 1, null, 'The pass is mine to keep.', 'Season 1, Episode 2'),
