@@ -206,14 +206,14 @@ namespace GoTMap.Example
 	public class ScreenWatcher
 	{
 		private readonly Scene scene;
-		private Dictionary<Component, string> shown = new Dictionary<Component, string>();
+		private Dictionary<Component, (string path, string text)> shown = new Dictionary<Component, (string, string)>();
 		private Dictionary<string, string> states = new Dictionary<string, string>();
 
 		public ScreenWatcher(Scene scene) { this.scene = scene; }
 
 		public void PrintChanges()
 		{
-			var now = new Dictionary<Component, string>();
+			var now = new Dictionary<Component, (string path, string text)>();
 			foreach (GameObject gameObject in Engine.SceneObjects())
 			{
 				foreach (Graphic graphic in gameObject.GetComponents<Graphic>().Where(g => g is Text || g is TMP_Text))
@@ -221,17 +221,17 @@ namespace GoTMap.Example
 					string text = graphic is Text label ? label.text : ((TMP_Text)graphic).text;
 					if (text.Length > 0)
 					{
-						now[graphic] = "\"" + text.Replace("\n", "\\n") + "\"" + (graphic.color.Equals(Color.white) ? "" : " " + graphic.color);
+						now[graphic] = (Path(graphic.transform), "\"" + text.Replace("\n", "\\n") + "\"" + (graphic.color.Equals(Color.white) ? "" : " " + graphic.color));
 					}
 				}
 			}
-			foreach (var pair in now.Where(p => !shown.TryGetValue(p.Key, out string before) || before != p.Value))
+			foreach (var pair in now.Where(p => !shown.TryGetValue(p.Key, out var before) || before != p.Value))
 			{
-				Console.WriteLine(Path(pair.Key.transform) + ": " + pair.Value);
+				Console.WriteLine(pair.Value.path + ": " + pair.Value.text);
 			}
-			foreach (Component gone in shown.Keys.Where(k => !now.ContainsKey(k) && k != null))
+			foreach (var gone in shown.Where(p => !now.ContainsKey(p.Key)))
 			{
-				Console.WriteLine(Path(gone.transform) + ": (hidden)");
+				Console.WriteLine(gone.Value.path + ": (hidden)");
 			}
 			shown = now;
 			var state = new Dictionary<string, string>
