@@ -30,7 +30,7 @@ namespace GoTMap.Tests
 					using (TcpClient client = await listener.AcceptTcpClientAsync())
 					{
 						NetworkStream stream = client.GetStream();
-						await stream.ReadAsync(new byte[4096], 0, 4096);
+						await stream.ReadAtLeastAsync(new byte[4096], 1, false);
 						byte[] answer = Encoding.ASCII.GetBytes((online ? "HTTP/1.1 200 OK" : "HTTP/1.1 502 Bad Gateway") + "\r\nContent-Length: 0\r\nConnection: close\r\n\r\n");
 						await stream.WriteAsync(answer, 0, answer.Length);
 					}

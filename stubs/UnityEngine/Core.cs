@@ -45,7 +45,7 @@ namespace UnityEngine
 				}
 			}
 			copy.transform.SetParent(parent, worldPositionStays);
-			Engine.Activate(copy, false);
+			Engine.Activate(copy);
 			return (T)map[original];
 		}
 
@@ -199,7 +199,7 @@ namespace UnityEngine
 			activeSelfValue = value;
 			if (!wasActive && activeInHierarchy)
 			{
-				Engine.Activate(this, true);
+				Engine.Activate(this);
 			}
 		}
 

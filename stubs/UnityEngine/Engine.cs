@@ -129,7 +129,7 @@ namespace UnityEngine
 			coroutine.resumeAt = current is WaitForSeconds wait ? Time.time + wait.seconds : Time.time + Time.deltaTime * 0.5f;
 		}
 
-		internal static void Activate(GameObject gameObject, bool unused)
+		internal static void Activate(GameObject gameObject)
 		{
 			if (!gameObject.activeInHierarchy)
 			{
@@ -141,7 +141,7 @@ namespace UnityEngine
 			}
 			foreach (Transform child in gameObject.transform.children.ToList())
 			{
-				Activate(child.gameObject, unused);
+				Activate(child.gameObject);
 			}
 		}
 
