@@ -27,9 +27,11 @@ namespace GoTMap.Tests
 			Assert.Equal(new[] { "Osric the Grey" }, Names("sceneBGChars"));
 			Assert.Equal("(0.6, 2, -1.01)", Field("bubbleCharParent").transform.GetChild(0).position.ToString());
 
+			Assert.False(Field("scenePreviousButton").activeSelf);
 			Do("click clickSwitchButton");
 			Assert.Equal("EDRIC: Hold the gate.", TextOf("sceneText"));
-			Do("click clickNextButton");
+			Do("set TVRecapSlider 2");
+			Assert.True(Field("scenePreviousButton").activeSelf);
 			Assert.Equal(("2 - Saltmere", "Saltmere burns.", "Switch to Transcript"), (TextOf("sceneHeaderText"), TextOf("sceneText"), TextOf("sceneButtonContentText")));
 			Assert.True(Dead("sceneBGChars", "Tamsin Reed"));
 			Assert.False(Dead("sceneMainChars", "Edric Vane"));
