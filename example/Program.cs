@@ -38,7 +38,7 @@ namespace GoTMap.Example
 				{
 					new Commands(scene).Run(line);
 				}
-				catch (Exception e) when (e is ArgumentException || e is FormatException || e is InvalidOperationException)
+				catch (Exception e) when (e is ArgumentException || e is FormatException || e is InvalidOperationException || e is IndexOutOfRangeException)
 				{
 					Console.WriteLine("? " + e.Message);
 				}
@@ -147,7 +147,17 @@ namespace GoTMap.Example
 					{
 						continue;
 					}
-					object result = method.Invoke(script, values);
+					object result;
+					try
+					{
+						result = method.Invoke(script, values);
+					}
+					catch (TargetInvocationException e)
+					{
+						// A button's listener that throws is logged by the engine, and the app goes on.
+						Debug.LogException(e.InnerException);
+						return;
+					}
 					if (result is System.Collections.IEnumerator routine)
 					{
 						script.StartCoroutine(routine);

@@ -12,7 +12,6 @@ namespace TMPro
 
 	public struct TMP_CharacterInfo
 	{
-		public char character;
 		public bool isVisible;
 		public int vertexIndex;
 		public int materialReferenceIndex;
@@ -66,7 +65,7 @@ namespace TMPro
 			for (int i = 0; i < parsed.Length; i++)
 			{
 				float left = start + i * advance;
-				textInfo.characterInfo[i] = new TMP_CharacterInfo { character = parsed[i], isVisible = !char.IsWhiteSpace(parsed[i]), vertexIndex = i * 4 };
+				textInfo.characterInfo[i] = new TMP_CharacterInfo { isVisible = !char.IsWhiteSpace(parsed[i]), vertexIndex = i * 4 };
 				vertices[i * 4] = new Vector3(left, 0, 0);
 				vertices[i * 4 + 1] = new Vector3(left, height, 0);
 				vertices[i * 4 + 2] = new Vector3(left + advance, height, 0);

@@ -29,7 +29,6 @@ namespace UnityEngine
 
 	public class Camera : Behaviour
 	{
-		public bool orthographic = true;
 		public float orthographicSize = 5;
 
 		/// <summary>The first enabled active camera tagged MainCamera.</summary>

@@ -21,7 +21,20 @@ namespace UnityEngine.Events
 		{
 			foreach (UnityAction listener in listeners.ToList())
 			{
-				listener();
+				Call(() => listener());
+			}
+		}
+
+		/// <summary>As in the engine, a listener's exception is logged and the other listeners still run.</summary>
+		internal static void Call(Action call)
+		{
+			try
+			{
+				call();
+			}
+			catch (Exception e)
+			{
+				Debug.LogException(e);
 			}
 		}
 	}
@@ -36,7 +49,7 @@ namespace UnityEngine.Events
 		{
 			foreach (UnityAction<T0> listener in listeners.ToList())
 			{
-				listener(arg0);
+				UnityEvent.Call(() => listener(arg0));
 			}
 		}
 	}
