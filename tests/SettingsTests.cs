@@ -62,6 +62,10 @@ namespace GoTMap.Tests
 			Assert.Equal((15f, 0f, true), (Example.Scene.Get<MaterialUI.MaterialSlider>(scene.gui, "volumeSlider").slider.value, scene.gui.transTime, scene.gui.dark));
 			Assert.Equal(darkGrey, scene.gui.darkModeImage[0].color);
 			Assert.Equal(darkGrey, Field("settlementParent").transform.GetChild(0).GetChild(0).GetComponent<Image>().color);
+			Assert.Equal((false, true), (Example.Scene.Get<Toggle>(scene.gui, "switchToggle").isOn, Example.Scene.Get<Toggle>(scene.gui, "darkToggle").isOn));
+			Do("click ScreenView.Transition Settings");
+			Do("set DarkMode off");
+			Assert.Equal(Color.white, scene.gui.darkModeImage[0].color);
 		}
 
 		[Fact]

@@ -576,6 +576,8 @@ namespace GoTMap
                 language = ES2.Load<string>("settings.gal?tag=language");
                 transTime = ES2.Load<float>("settings.gal?tag=transTime");
                 dark = ES2.Load<bool>("settings.gal?tag=dark");
+                switchToggle.isOn = transTime == 0.7f;
+                darkToggle.isOn = dark;
                 if (dark)
                 {
                     darkModeHid(true);
