@@ -141,10 +141,10 @@ namespace GoTMap.Tests
 			scene.gui.swipePanel();
 			Assert.Equal(85f, info.offsetMax.y);
 			Do("click goToEpisode 1");
-			Do("click clickPlayButton");
-			scene.gui.swipeScene();
+			Do("press Play");
+			Do("press Arrow");
 			Assert.Equal((Vector2.one, true), (mini.anchorMax, Example.Scene.Get<GameObject>(scene.gui, "sceneMainChars").activeSelf));
-			scene.gui.swipeScene();
+			Do("press Arrow");
 			Assert.Equal((new Vector2(1, 0), 104f, false), (mini.anchorMax, mini.offsetMax.y, Example.Scene.Get<GameObject>(scene.gui, "sceneMainChars").activeSelf));
 			Do("rotate Portrait");
 			scene.gui.swipeScene();

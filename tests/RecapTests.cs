@@ -19,7 +19,7 @@ namespace GoTMap.Tests
 			Start();
 			Do("click goToEpisode 1");
 			Assert.Equal(new[] { "Location 1", "Location 2" }, Names("particleParent"));
-			Do("click clickPlayButton");
+			Do("press Play");
 			Assert.Equal((1f, 3f), (RecapSlider.value, RecapSlider.maxValue));
 			Assert.Equal(("1 - Harrowgate", "Edric at the gate."), (TextOf("sceneHeaderText"), TextOf("sceneText")));
 			Assert.Equal(new[] { "Harrowgate1" }, Names("bubbleParent", true));
@@ -39,16 +39,17 @@ namespace GoTMap.Tests
 			Assert.Equal("Transcript not available", TextOf("sceneText"));
 			Do("click swipeScene");
 			Assert.Equal("Fire spreads through the docks of Saltmere.", TextOf("sceneText"));
-			Do("click clickNextButton");
+			Do("press Next");
 			Assert.Equal(("3 - Harrowgate", "Next episode (2)"), (TextOf("sceneHeaderText"), TextOf("sceneNextEpisodeText")));
 			Assert.True(Field("sceneNextEpisode").activeSelf);
-			Do("click clickPreviousButton");
+			Do("press ScenePrevious");
 			Assert.Equal("2 - Saltmere", TextOf("sceneHeaderText"));
-			Do("click clickNextButton");
+			Do("press Next");
 			Do("press SceneNextEpisode");
 			Assert.Equal((1, 2), (ES2.Load<int>("settings.gal?tag=currentSeason"), ES2.Load<int>("settings.gal?tag=lastEpisode")));
 
-			Do("click clickStopButton");
+			Do("press Play");
+			Do("press Stop");
 			Do("wait 2");
 			Assert.Empty(Names("bubbleParent"));
 			Assert.Empty(Names("particleParent"));
@@ -65,6 +66,8 @@ namespace GoTMap.Tests
 			Do("click goToEpisode 3");
 			Assert.True(GameObject.Find("GUIMenu/Canvas/InfoWindow").activeSelf);
 			Assert.True(Field("playButton").activeSelf);
+			Do("press OK");
+			Assert.False(GameObject.Find("GUIMenu/Canvas/InfoWindow").activeSelf);
 			Do("click goToEpisode 99");
 			Assert.Equal(3, ES2.Load<int>("settings.gal?tag=lastEpisode"));
 		}
@@ -80,19 +83,19 @@ namespace GoTMap.Tests
 			Assert.Equal("<size=16>Edric I - Year 2\n</size>", Field("chapterContent").transform.GetChild(1).GetComponentInChildren<TMPro.TMP_Text>().text);
 			Do("press Prologue");
 			Assert.Equal(new Vector3(1, -2, -1), Field("particleParent").transform.GetChild(0).localPosition);
-			Do("click clickPlayButton");
+			Do("press Play");
 			Assert.Equal(("Chapter 1 - Brackenford", "A stranger at the ford."), (TextOf("sceneHeaderText"), TextOf("sceneText")));
 			Assert.Equal(new[] { "Osric the Grey" }, Names("sceneMainChars"));
 			Assert.Equal(new[] { "Tamsin Reed" }, Names("sceneBGChars"));
-			Do("click clickNextButton");
+			Do("press Next");
 			Assert.Equal(("Chapter 2 - Harrowgate", 2), (TextOf("sceneHeaderText"), ES2.Load<int>("settings.gal?tag=lastBookChapter")));
 			Assert.True(Dead("sceneBGChars", "Tamsin Reed"));
 			Do("click swipeScene");
 			Assert.Equal("Edric rides out to the snowbound pass.", TextOf("sceneText"));
-			Do("click clickPreviousButton");
+			Do("press Previous");
 			Assert.Equal(("Chapter 1 - Brackenford", 1), (TextOf("sceneHeaderText"), ES2.Load<int>("settings.gal?tag=lastBookChapter")));
 
-			Do("click clickStopButton");
+			Do("press Stop");
 			Do("click resumeBookDialog");
 			Do("press OK");
 			Assert.Equal(new Vector3(1, -2, -1), Field("particleParent").transform.GetChild(0).localPosition);
@@ -103,7 +106,7 @@ namespace GoTMap.Tests
 		{
 			Start();
 			Do("click goToEpisode 1");
-			Do("click clickPlayButton");
+			Do("press Play");
 			Do("wait 3");
 			Do("tap 732 960");
 			Assert.Equal("Edric Vane", TextOf("singleCharHeader"));
@@ -116,7 +119,7 @@ namespace GoTMap.Tests
 			Do("tap 540 1500");
 			Assert.Equal(2, scene.panelView.currentScreen);
 
-			Do("click clickNextButton");
+			Do("press SceneNext");
 			Do("wait 3");
 			Do("tap 348 960");
 			Assert.Equal("Tamsin Reed", TextOf("singleCharHeader"));

@@ -76,11 +76,11 @@ namespace GoTMap.Tests
 			Assert.False(Field("ratePopup").activeSelf);
 			Do("wait 2");
 			Assert.True(Field("ratePopup").activeSelf);
-			Do("click clickLaterButton");
+			Do("press Rate");
+			Do("press PRO");
+			Do("press Later");
 			Assert.False(Field("ratePopup").activeSelf);
 			Assert.Equal(3, ES2.Load<int>("settings.gal?tag=ratelater"));
-			Do("click clickRateButton");
-			Do("click clickGoToPROButton");
 			Assert.Equal(new[] { "open URL: market://details?id=com.example.gotmap", "open URL: market://details?id=com.example.gotmappro" }, Engine.Printed.Where(l => l.StartsWith("open URL")));
 
 			Start(61);
