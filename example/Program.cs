@@ -120,6 +120,11 @@ namespace GoTMap.Example
 		{
 			Input.deviceOrientation = orientation;
 			bool landscape = orientation == DeviceOrientation.LandscapeLeft || orientation == DeviceOrientation.LandscapeRight;
+			if (!landscape && orientation != DeviceOrientation.Portrait && orientation != DeviceOrientation.PortraitUpsideDown)
+			{
+				// A phone lying flat, or one that can't tell, keeps its screen as it was.
+				return;
+			}
 			int shortSide = Math.Min(Screen.width, Screen.height), longSide = Math.Max(Screen.width, Screen.height);
 			Screen.width = landscape ? longSide : shortSide;
 			Screen.height = landscape ? shortSide : longSide;

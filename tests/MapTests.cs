@@ -137,6 +137,8 @@ namespace GoTMap.Tests
 			Assert.False(Example.Scene.Get<GameObject>(scene.gui, "miniPanelScrollbar").activeSelf);
 
 			Do("rotate LandscapeLeft");
+			Do("rotate FaceUp");
+			Assert.Equal(1080, Screen.height);
 			scene.gui.swipePanel();
 			scene.gui.swipePanel();
 			Assert.Equal(85f, info.offsetMax.y);
