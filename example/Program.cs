@@ -217,7 +217,10 @@ namespace GoTMap.Example
 		}
 	}
 
-	/// <summary>Prints what changed on the screen: texts shown, hidden or recoloured, screens, progress and the camera.</summary>
+	/// <summary>
+	/// Prints what changed on the screen: texts shown, hidden or recoloured, the markers and bubbles on
+	/// the map with their pixels and icons, the panels, sliders and toggles, screens, progress and the camera.
+	/// </summary>
 	public class ScreenWatcher
 	{
 		private readonly Scene scene;
@@ -229,6 +232,17 @@ namespace GoTMap.Example
 		public void PrintChanges()
 		{
 			var now = new Dictionary<Component, (string path, string text)>();
+			var state = new Dictionary<string, string>
+			{
+				["screens"] = string.Join(" | ", new[] { scene.screenView, scene.singleScreenView, scene.panelView }.Select(v => v.name + " " + v.materialScreen[v.currentScreen].name)),
+				["progress"] = scene.progress.currentProgress.ToString(CultureInfo.InvariantCulture),
+				["drawer"] = Scene.Get<MaterialNavDrawer>(scene.gui, "navDrawer").gameObject.activeSelf ? "open" : "closed",
+				["camera"] = "zoom " + scene.zoom.Zoom.ToString("0.###", CultureInfo.InvariantCulture) + " at " + scene.cameraPivot.transform.position,
+				["audio volume"] = Scene.Get<AudioSource>(scene.gui, "audioSource").volume.ToString("0.###", CultureInfo.InvariantCulture),
+			};
+			Camera camera = Camera.main;
+			float pixelsPerUnit = Screen.height / (2 * camera.orthographicSize);
+			Transform[] markerParents = new[] { "map", "particleParent", "bubbleParent", "bubbleCharParent" }.Select(f => Scene.Get<GameObject>(scene.gui, f).transform).ToArray();
 			foreach (GameObject gameObject in Engine.SceneObjects())
 			{
 				foreach (Graphic graphic in gameObject.GetComponents<Graphic>().Where(g => g is Text || g is TMP_Text))
@@ -238,6 +252,27 @@ namespace GoTMap.Example
 					{
 						now[graphic] = (Path(graphic.transform), "\"" + text.Replace("\n", "\\n") + "\"" + (graphic.color.Equals(Color.white) ? "" : " " + graphic.color));
 					}
+				}
+				string path = Path(gameObject.transform);
+				Vector3 pixel = (gameObject.transform.position - camera.transform.position) * pixelsPerUnit + new Vector3(Screen.width / 2f, Screen.height / 2f, 0);
+				if (markerParents.Contains(gameObject.transform.parent))
+				{
+					Sprite icon = gameObject.GetComponentInChildren<Image>()?.sprite;
+					bool onScreen = pixel.x >= 0 && pixel.x <= Screen.width && pixel.y >= 0 && pixel.y <= Screen.height;
+					state[path] = (onScreen ? "at (" + Math.Round(pixel.x) + ", " + Math.Round(pixel.y) + ")" : "off the screen") + (icon == null ? "" : ", icon " + icon.name);
+				}
+				if (gameObject.transform == scene.gui.infoPanel || gameObject.transform == scene.gui.miniScene)
+				{
+					var panel = (RectTransform)gameObject.transform;
+					state[path] = (panel.anchorMax.y == 1 ? "expanded, " : "collapsed, ") + Math.Round(panel.ScreenRect().height) + " px high";
+				}
+				if (gameObject.GetComponent<Slider>() is Slider slider)
+				{
+					state[path] = slider.value.ToString(CultureInfo.InvariantCulture) + " of " + slider.maxValue.ToString(CultureInfo.InvariantCulture);
+				}
+				if (gameObject.GetComponent<Toggle>() is Toggle toggle)
+				{
+					state[path] = toggle.isOn ? "on" : "off";
 				}
 			}
 			foreach (var pair in now.Where(p => !shown.TryGetValue(p.Key, out var before) || before != p.Value))
@@ -249,16 +284,13 @@ namespace GoTMap.Example
 				Console.WriteLine(gone.Value.path + ": (hidden)");
 			}
 			shown = now;
-			var state = new Dictionary<string, string>
-			{
-				["screens"] = string.Join(" | ", new[] { scene.screenView, scene.singleScreenView, scene.panelView }.Select(v => v.name + " " + v.materialScreen[v.currentScreen].name)),
-				["progress"] = scene.progress.currentProgress.ToString(CultureInfo.InvariantCulture),
-				["drawer"] = Scene.Get<MaterialNavDrawer>(scene.gui, "navDrawer").gameObject.activeSelf ? "open" : "closed",
-				["camera"] = "zoom " + scene.zoom.Zoom.ToString("0.###", CultureInfo.InvariantCulture) + " at " + scene.cameraPivot.transform.position,
-			};
 			foreach (var pair in state.Where(p => !states.TryGetValue(p.Key, out string before) || before != p.Value))
 			{
 				Console.WriteLine(pair.Key + ": " + pair.Value);
+			}
+			foreach (string gone in states.Keys.Where(k => !state.ContainsKey(k)))
+			{
+				Console.WriteLine(gone + ": (hidden)");
 			}
 			states = state;
 		}
