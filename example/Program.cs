@@ -254,9 +254,9 @@ namespace GoTMap.Example
 					}
 				}
 				string path = Path(gameObject.transform);
-				Vector3 pixel = (gameObject.transform.position - camera.transform.position) * pixelsPerUnit + new Vector3(Screen.width / 2f, Screen.height / 2f, 0);
 				if (markerParents.Contains(gameObject.transform.parent))
 				{
+					Vector3 pixel = (gameObject.transform.position - camera.transform.position) * pixelsPerUnit + new Vector3(Screen.width / 2f, Screen.height / 2f, 0);
 					Sprite icon = gameObject.GetComponentInChildren<Image>()?.sprite;
 					bool onScreen = pixel.x >= 0 && pixel.x <= Screen.width && pixel.y >= 0 && pixel.y <= Screen.height;
 					state[path] = (onScreen ? "at (" + Math.Round(pixel.x) + ", " + Math.Round(pixel.y) + ")" : "off the screen") + (icon == null ? "" : ", icon " + icon.name);
