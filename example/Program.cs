@@ -259,7 +259,7 @@ namespace GoTMap.Example
 					Vector3 pixel = (gameObject.transform.position - camera.transform.position) * pixelsPerUnit + new Vector3(Screen.width / 2f, Screen.height / 2f, 0);
 					Sprite icon = gameObject.GetComponentInChildren<Image>()?.sprite;
 					bool onScreen = pixel.x >= 0 && pixel.x <= Screen.width && pixel.y >= 0 && pixel.y <= Screen.height;
-					state[path] = (onScreen ? "at (" + Math.Round(pixel.x) + ", " + Math.Round(pixel.y) + ")" : "off the screen") + (icon == null ? "" : ", icon " + icon.name);
+					state[path] = (onScreen ? "at (" + Math.Round(pixel.x) + ", " + Math.Round(pixel.y) + ")" : "off the screen") + (string.IsNullOrEmpty(icon?.name) ? "" : ", icon " + icon.name);
 				}
 				if (gameObject.transform == scene.gui.infoPanel || gameObject.transform == scene.gui.miniScene)
 				{
