@@ -325,7 +325,6 @@ namespace GoTMap
             {
                 Application.Quit();
             }
-            UM_AdManager.OnInterstitialClosed -= HandleOnInterstitialClosed;
         }
 
         void HandleOnInterstitialLoadFail()
