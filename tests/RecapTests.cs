@@ -90,6 +90,8 @@ namespace GoTMap.Tests
 			Do("press Next");
 			Assert.Equal(("Chapter 2 - Harrowgate", 2), (TextOf("sceneHeaderText"), ES2.Load<int>("settings.gal?tag=lastBookChapter")));
 			Assert.True(Dead("sceneBGChars", "Tamsin Reed"));
+			Do("press Next");
+			Assert.Equal(("Chapter 2 - Harrowgate", "Harrowgate2", 2), (TextOf("sceneHeaderText"), Names("bubbleParent", true).Single(), ES2.Load<int>("settings.gal?tag=lastBookChapter")));
 			Do("click swipeScene");
 			Assert.Equal("Edric rides out to the snowbound pass.", TextOf("sceneText"));
 			Do("press Previous");

@@ -791,12 +791,12 @@ namespace GoTMap
 
         public void clickNextButton()
         {
-            if (isBook)
+            if (isBook && recapEpisode != bookChaptersCount)
             {
                 recapEpisode++;
                 ES2.Save(recapEpisode, "settings.gal?tag=lastBookChapter");
             }
-            else
+            else if (!isBook)
             {
                 ES2.Save(recapEpisode, "settings.gal?tag=lastEpisode");
             }

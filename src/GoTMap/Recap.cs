@@ -314,7 +314,7 @@ namespace GoTMap
 		{
 			foreach (var sceneBubble in sceneBubbles)
 			{
-				UnityEngine.Object.Destroy(sceneBubble);
+				UnityEngine.Object.DestroyImmediate(sceneBubble);
 			}
 		}
 
