@@ -816,7 +816,7 @@ namespace GoTMap
                 ES2.Save(recapEpisode, "settings.gal?tag=lastBookChapter");
             }
 
-            else
+            else if (!isBook)
             {
                 ES2.Save(recapEpisode, "settings.gal?tag=lastEpisode");
             }
