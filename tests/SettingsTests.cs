@@ -72,7 +72,8 @@ namespace GoTMap.Tests
 		public void J17_RatePopupAfterAMinuteUnlessPutOffAndStoreLinks()
 		{
 			Start();
-			Do("wait 58");
+			Do("click goToEpisode 1");
+			Do("wait 57");
 			Assert.False(Field("ratePopup").activeSelf);
 			Do("wait 2");
 			Assert.True(Field("ratePopup").activeSelf);

@@ -443,6 +443,8 @@ namespace GoTMap
             yield return null;
         }
 
+        // This wait and StartTimer run on the camera's script, so that the recap's StopAllCoroutines
+        // does not cancel them.
         IEnumerator delayedRatePopup()
         {
             // 60 seconds of delay
@@ -560,13 +562,13 @@ namespace GoTMap
 
             if (!ES2.Exists("settings.gal?tag=rating") && !ES2.Exists("settings.gal?tag=ratelater"))
             {
-                StartCoroutine(delayedRatePopup());
+                touchCameraScript.StartCoroutine(delayedRatePopup());
             }
             else if (ES2.Exists("settings.gal?tag=ratelater"))
             {
                 if (ES2.Load<int>("settings.gal?tag=ratelater") == ES2.Load<int>("settings.gal?tag=timesopened"))
                 {
-                    StartCoroutine(delayedRatePopup());
+                    touchCameraScript.StartCoroutine(delayedRatePopup());
                 }
             }
 
@@ -785,7 +787,7 @@ namespace GoTMap
             {
                 UM_AdManager.ShowInterstitialAd();
                 timer = false;
-                StartCoroutine(StartTimer());
+                touchCameraScript.StartCoroutine(StartTimer());
             }
         }
 
@@ -1665,7 +1667,7 @@ namespace GoTMap
             {
                 UM_AdManager.ShowInterstitialAd();
                 timer = false;
-                StartCoroutine(StartTimer());
+                touchCameraScript.StartCoroutine(StartTimer());
             }
         }
 
