@@ -67,7 +67,7 @@ namespace GoTMap.Tests
 			Assert.True(GameObject.Find("GUIMenu/Canvas/InfoWindow").activeSelf);
 			Assert.True(Field("playButton").activeSelf);
 			Do("press OK");
-			Assert.False(GameObject.Find("GUIMenu/Canvas/InfoWindow").activeSelf);
+			Assert.Null(GameObject.Find("GUIMenu/Canvas/InfoWindow"));
 			Do("click goToEpisode 99");
 			Assert.Equal(3, ES2.Load<int>("settings.gal?tag=lastEpisode"));
 		}

@@ -58,7 +58,7 @@ namespace GoTMap
 			// An empty result opens the info window instead of placing markers.
 			if (sceneBubbleOptions.Count == 0)
 			{
-				GameObject.Find("GUIMenu/Canvas/InfoWindow").SetActive(true);
+				GameObject.Find("GUIMenu/Canvas").transform.Find("InfoWindow").gameObject.SetActive(true);
 			}
 
 			foreach (sceneBubbleCountData option in sceneBubbleOptions)

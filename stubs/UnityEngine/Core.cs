@@ -255,7 +255,7 @@ namespace UnityEngine
 			}
 		}
 
-		/// <summary>Finds an active root by name, then walks a "Root/Child/..." path through its children.</summary>
+		/// <summary>Finds an active root by name, then walks a "Root/Child/..." path through its children; as in the engine, an inactive object is not found.</summary>
 		public static GameObject Find(string name)
 		{
 			string[] path = name.Trim('/').Split('/');
@@ -264,7 +264,7 @@ namespace UnityEngine
 			{
 				found = found.children.FirstOrDefault(child => child.name == path[i]);
 			}
-			return found == null ? null : found.gameObject;
+			return found == null || !found.gameObject.activeInHierarchy ? null : found.gameObject;
 		}
 	}
 

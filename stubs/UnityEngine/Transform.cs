@@ -20,6 +20,9 @@ namespace UnityEngine
 
 		public Transform GetChild(int index) { return children[index]; }
 
+		/// <summary>The child of that name, active or not.</summary>
+		public Transform Find(string name) { return children.Find(child => child.name == name); }
+
 		public void SetParent(Transform newParent, bool worldPositionStays)
 		{
 			Vector3 worldPosition = position, worldScale = lossyScale;
