@@ -115,6 +115,8 @@ namespace GoTMap.Tests
 		{
 			Start();
 			Do("click ScreenView.Transition Seasons");
+			Do("click generateEpisodes 2");
+			Do("press Info");
 			Do("click getSeasonData 1");
 			Assert.Equal(("Season 1", "<size=14>\nReleased in <b>2031</b>\n\n</size><size=15>The first season.</size>", "s1"), (TextOf("seasonHeader"), TextOf("seasonDescription"), Example.Scene.Get<Image>(scene.gui, "singleSeasonImage").sprite.name));
 			Do("click generateEpisodes 1");
@@ -124,7 +126,7 @@ namespace GoTMap.Tests
 			Assert.Equal((7, "Season 1 Episode 1"), (scene.singleScreenView.currentScreen, TextOf("singleEpisodeHeader")));
 			Assert.Equal("<size=20><b><align=\"center\">The Grey Pass</align></b></size>\n\nEdric holds the pass.", TextOf("singleEpisodeText"));
 			Do("press GoToEpisode");
-			Assert.Equal(2, Field("particleParent").transform.childCount);
+			Assert.Equal((2, null), (Field("particleParent").transform.childCount, GameObject.Find("GUIMenu/Canvas/InfoWindow")));
 			Do("click ScreenView.Transition Seasons");
 			Do("press e2");
 			Assert.Equal(1, Field("particleParent").transform.childCount);

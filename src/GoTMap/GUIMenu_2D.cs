@@ -1773,6 +1773,7 @@ namespace GoTMap
             singleEpisodeHeader.text = barTitle;
             singleEpisodeText.text = episodeSynopsis;
             int tempID = episodeID;
+            goToEpisodeButton.GetComponent<Button>().onClick.RemoveAllListeners();
             goToEpisodeButton.GetComponent<Button>().onClick.AddListener(() => goToEpisode(tempID));
             try
             {

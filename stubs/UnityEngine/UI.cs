@@ -1,6 +1,7 @@
-// Stand-in for Unity's UI (UnityEngine.UI), its events (UnityEngine.Events), the event system
-// (UnityEngine.EventSystems) that finds the UI under a point on the screen, and two namespaces that
-// the scripts name but call nothing from (SceneManagement, SocialPlatforms).
+// Stand-in for Unity's UI (UnityEngine.UI), its events (UnityEngine.Events, and UnityEditor.Events for
+// the scene's own listeners), the event system (UnityEngine.EventSystems) that finds the UI under a
+// point on the screen, and two namespaces that the scripts name but call nothing from
+// (SceneManagement, SocialPlatforms).
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -14,12 +15,16 @@ namespace UnityEngine.Events
 	public class UnityEvent
 	{
 		private readonly List<UnityAction> listeners = new List<UnityAction>();
+		internal readonly List<UnityAction> persistentListeners = new List<UnityAction>();
 
 		public void AddListener(UnityAction call) { listeners.Add(call); }
 
+		/// <summary>Removes the listeners added at run time; the scene's own stay, as in the engine.</summary>
+		public void RemoveAllListeners() { listeners.Clear(); }
+
 		public void Invoke()
 		{
-			foreach (UnityAction listener in listeners.ToList())
+			foreach (UnityAction listener in persistentListeners.Concat(listeners).ToList())
 			{
 				Call(() => listener());
 			}
@@ -52,6 +57,15 @@ namespace UnityEngine.Events
 				UnityEvent.Call(() => listener(arg0));
 			}
 		}
+	}
+}
+
+namespace UnityEditor.Events
+{
+	/// <summary>The editor's way to wire a listener into the scene, where a run cannot remove it.</summary>
+	public static class UnityEventTools
+	{
+		public static void AddPersistentListener(UnityEvent unityEvent, UnityAction call) { unityEvent.persistentListeners.Add(call); }
 	}
 }
 
