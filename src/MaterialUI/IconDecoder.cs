@@ -9,7 +9,7 @@ namespace MaterialUI
         #region Members
 
         private static MatchEvaluator m_MatchEvaluator = m => ((Char)int.Parse(m.Groups["Value"].Value, NumberStyles.HexNumber)).ToString();
-        private static Regex m_RegExpression = new Regex(@"\\u(?<Value>[a-zA-Z0-9]{4})");
+        private static Regex m_RegExpression = new Regex(@"\\u(?<Value>[a-fA-F0-9]{4})");
 
         #endregion
 
