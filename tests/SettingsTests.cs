@@ -81,9 +81,10 @@ namespace GoTMap.Tests
 			Do("press PRO");
 			Do("press Later");
 			Assert.False(Field("ratePopup").activeSelf);
-			Assert.Equal(3, ES2.Load<int>("settings.gal?tag=ratelater"));
+			Assert.Equal(4, ES2.Load<int>("settings.gal?tag=ratelater"));
 			Assert.Equal(new[] { "open URL: market://details?id=com.example.gotmap", "open URL: market://details?id=com.example.gotmappro" }, Engine.Printed.Where(l => l.StartsWith("open URL")));
 
+			Start(61);
 			Start(61);
 			Assert.False(Field("ratePopup").activeSelf);
 			Start(61);

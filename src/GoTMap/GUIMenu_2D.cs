@@ -2116,6 +2116,7 @@ namespace GoTMap
         public void clickLaterButton()
         {
             ratePopup.SetActive(false);
+            later = ES2.Load<int>("settings.gal?tag=timesopened");
             ES2.Save(later + 3, "settings.gal?tag=ratelater");
         }
 
