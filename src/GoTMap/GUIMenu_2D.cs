@@ -1954,7 +1954,7 @@ namespace GoTMap
     
         IEnumerator onnn()
         {
-            yield return 2f;
+            yield return new WaitForSeconds(2f);
             foreach (MaterialInputField inputField in darkModeMUI)
             {
                 inputField.leftContentGraphic.color = new Color(1f, 1f, 1f, 0.5f);
