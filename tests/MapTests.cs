@@ -115,9 +115,9 @@ namespace GoTMap.Tests
 			Start();
 			Do("scroll -100");
 			Assert.Equal(20f, scene.zoom.Zoom);
-			Do("doubletap 1079 1700");
+			Do("doubletap 1079 1750");
 			Assert.Equal(10f, scene.zoom.Zoom, 3);
-			Assert.Equal("(11.23, 6.61, -10)", scene.cameraPivot.transform.position.ToString());
+			Assert.Equal("(11.23, 15.5, -10)", scene.cameraPivot.transform.position.ToString());
 			Do("scroll 0.99");
 			Assert.Equal(0.15f, scene.zoom.Zoom);
 			Do("doubletap 540 960");

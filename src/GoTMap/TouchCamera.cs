@@ -67,11 +67,10 @@ namespace GoTMap{
             }
         }
 
-        IEnumerator ZoomTransition(Vector3 fingerPosition) {
+        IEnumerator ZoomTransition(Vector3 fingerPosition, float finalCameraSize) {
             float t = 0;
-            // The borders use the zoom at the moment this starts, not the zoom the scale animation
-            // ends at.
-            Vector2 clampedVector = checkMapBorders(new Vector2(fingerPosition.x, fingerPosition.y));
+            // The borders use the zoom the scale animation ends at.
+            Vector2 clampedVector = checkMapBorders(new Vector2(fingerPosition.x, fingerPosition.y), finalCameraSize);
             fingerPosition.x = clampedVector.x;
             fingerPosition.y = clampedVector.y;
             while (t < 1) {
@@ -84,12 +83,11 @@ namespace GoTMap{
         }
 
 		/// <summary>
-		/// Treats Zoom as the view's half-height and Zoom * aspect as its half-width, and clamps
-		/// the pivot so the view edge stays inside the map. At zoom 5 on 1920x1080, x is kept in
-		/// [-27.31, 27.31] and y in [-20.5, 20.5].
+		/// Treats the given zoom as the view's half-height and zoom * aspect as its half-width, and
+		/// clamps the pivot so the view edge stays inside the map. At zoom 5 on 1920x1080, x is kept
+		/// in [-27.31, 27.31] and y in [-20.5, 20.5].
 		/// </summary>
-		Vector2 checkMapBorders(Vector2 clampedVector){
-            float cameraSize = leanCameraZoomSmoothScript.Zoom;
+		Vector2 checkMapBorders(Vector2 clampedVector, float cameraSize){
             float n = cameraSize * Screen.width / Screen.height;
             minX = n - widthBorder;
             maxX = widthBorder - n;
@@ -235,15 +233,16 @@ namespace GoTMap{
             {
                 // A double tap halves the zoom, unless that would go below 0.15, the scroll
                 // minimum. In that case it zooms out by 4, e.g. 0.25 becomes 1.
+                // The glide starts first, so both read the zoom before the scale animation changes it.
                 if ((leanCameraZoomSmoothScript.Zoom / 2) >= 0.15f)
                 {
+                    StartCoroutine(ZoomTransition(finger.GetWorldPosition(0), leanCameraZoomSmoothScript.Zoom / 2));
                     StartCoroutine(ScaleTransition(leanCameraZoomSmoothScript.Zoom, leanCameraZoomSmoothScript.Zoom / 2));
-                    StartCoroutine(ZoomTransition(finger.GetWorldPosition(0)));
                 }
                 else
                 {
+                    StartCoroutine(ZoomTransition(finger.GetWorldPosition(0), leanCameraZoomSmoothScript.Zoom * 4));
                     StartCoroutine(ScaleTransition(leanCameraZoomSmoothScript.Zoom, leanCameraZoomSmoothScript.Zoom * 4));
-                    StartCoroutine(ZoomTransition(finger.GetWorldPosition(0)));
                 }
                 guiScript.HideShowObjects();
             }
