@@ -255,7 +255,10 @@ namespace UnityEngine
 			}
 		}
 
-		/// <summary>Finds an active root by name, then walks a "Root/Child/..." path through its children; as in the engine, an inactive object is not found.</summary>
+		/// <summary>
+		/// Finds an active root by name, then walks a "Root/Child/..." path through its children; as in
+		/// the engine, an inactive object is not found.
+		/// </summary>
 		public static GameObject Find(string name)
 		{
 			string[] path = name.Trim('/').Split('/');
