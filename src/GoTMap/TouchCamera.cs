@@ -14,7 +14,7 @@ namespace GoTMap{
 	public class TouchCamera : MonoBehaviour
     {
         private const float ANIMATION_DURATION = 0.3f;
-        private const float MAGIC_NUMBER = 100f;
+        private const float TEXT_SCALE_DIVISOR = 100f;
         private const float MAX_TAP_TIME = 1.5f;
         /// <summary>
         /// These are the map's half-extents in world units, used as clamp bounds in
@@ -61,7 +61,7 @@ namespace GoTMap{
             // OnGesture and LateUpdate.
             if (leanCameraZoomSmoothScript.Zoom >= 5)
             {
-                guiScript.ScaleTextObjects((leanCameraZoomSmoothScript.Zoom * selectInfoTextScript.cityImageScale) / MAGIC_NUMBER);
+                guiScript.ScaleTextObjects((leanCameraZoomSmoothScript.Zoom * selectInfoTextScript.cityImageScale) / TEXT_SCALE_DIVISOR);
             } else if (leanCameraZoomSmoothScript.Zoom <= 2 && leanCameraZoomSmoothScript.Zoom >= 1) {
                 guiScript.ScaleTextObjects(leanCameraZoomSmoothScript.Zoom / 40);
             }
@@ -88,9 +88,9 @@ namespace GoTMap{
 		/// in [-27.31, 27.31] and y in [-20.5, 20.5].
 		/// </summary>
 		Vector2 checkMapBorders(Vector2 clampedVector, float cameraSize){
-            float n = cameraSize * Screen.width / Screen.height;
-            minX = n - widthBorder;
-            maxX = widthBorder - n;
+            float halfWidth = cameraSize * Screen.width / Screen.height;
+            minX = halfWidth - widthBorder;
+            maxX = widthBorder - halfWidth;
 			minY = cameraSize - heightBorder;
 			maxY = heightBorder - cameraSize;
             clampedVector.x = Mathf.Clamp(clampedVector.x, minX, maxX);
@@ -140,7 +140,7 @@ namespace GoTMap{
 			if (fingers.Count == 2) {
                 if (leanCameraZoomSmoothScript.Zoom >= 5)
                 {
-                    guiScript.ScaleTextObjects((leanCameraZoomSmoothScript.Zoom * selectInfoTextScript.cityImageScale) / MAGIC_NUMBER);
+                    guiScript.ScaleTextObjects((leanCameraZoomSmoothScript.Zoom * selectInfoTextScript.cityImageScale) / TEXT_SCALE_DIVISOR);
                 }
                 else if (leanCameraZoomSmoothScript.Zoom <= 2 && leanCameraZoomSmoothScript.Zoom >= 1)
                 {
@@ -158,7 +158,7 @@ namespace GoTMap{
                 // Only a release that isn't set and comes within MAX_TAP_TIME seconds counts as a
                 // pick.
                 if (!finger.Set && finger.Age < MAX_TAP_TIME) {
-                    RaycastHit hit = new RaycastHit();
+                    RaycastHit hit;
 
                     bool raycast = Physics.Raycast(Camera.main.ScreenPointToRay(finger.ScreenPosition), out hit);
                     PointerEventData pointerEvents = new PointerEventData(EventSystem.current);
@@ -229,7 +229,7 @@ namespace GoTMap{
 
         public void OnFingerTap(LeanFinger finger)
         {
-			if (!finger.IsOverGui && finger.TapCount == 2 && !finger.IsOverGui)
+			if (!finger.IsOverGui && finger.TapCount == 2)
             {
                 // A double tap halves the zoom, unless that would go below 0.15, the scroll
                 // minimum. In that case it zooms out by 4, e.g. 0.25 becomes 1.
@@ -299,7 +299,7 @@ namespace GoTMap{
                 leanCameraZoomSmoothScript.Zoom = Mathf.Clamp(leanCameraZoomSmoothScript.Zoom, 0.15f, 20);
                 guiScript.HideShowObjects();
                 if (leanCameraZoomSmoothScript.Zoom >= 5) {
-                    guiScript.ScaleTextObjects((leanCameraZoomSmoothScript.Zoom * selectInfoTextScript.cityImageScale) / MAGIC_NUMBER);
+                    guiScript.ScaleTextObjects((leanCameraZoomSmoothScript.Zoom * selectInfoTextScript.cityImageScale) / TEXT_SCALE_DIVISOR);
                 } else if (leanCameraZoomSmoothScript.Zoom <= 2 && leanCameraZoomSmoothScript.Zoom >= 1) {
                     guiScript.ScaleTextObjects(leanCameraZoomSmoothScript.Zoom / 40);
                 }
