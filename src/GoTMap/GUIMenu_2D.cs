@@ -240,8 +240,8 @@ namespace GoTMap
         bool switchTranSyn;
         bool isBook;
         bool timer = true;
-        bool isOk = true;
-        bool isOk2 = true;
+        bool firstStateChange = true;
+        bool firstHide = true;
         bool interstitialFailed;
         bool isExiting;
         Recap recapInstance;
@@ -582,7 +582,7 @@ namespace GoTMap
                 if (dark)
                 {
                     darkModeHid(true);
-                    StartCoroutine(onnn());
+                    StartCoroutine(delayedDarkInputFields());
                 }
                 else
                 {
@@ -1852,7 +1852,7 @@ namespace GoTMap
                 if (scriptMap2D.settlementTypes[i] == "Area12")
                 {
                     scriptMap2D.settlements[i].SetActive(activate);
-                    if (activate && isOk)
+                    if (activate && firstStateChange)
                     {
                         StartCoroutine(scriptMap2D.settlements[i].transform.GetChild(0).transform.GetChild(0).GetComponent<WarpTextAround>().WarpText());
                     }
@@ -1861,17 +1861,17 @@ namespace GoTMap
                 else if (scriptMap2D.settlementTypes[i] != "City")
                 {
                     scriptMap2D.settlements[i].SetActive(!activate);
-                    if (scriptMap2D.settlementTypes[i] == "Area" && !activate && !isOk && isOk2)
+                    if (scriptMap2D.settlementTypes[i] == "Area" && !activate && !firstStateChange && firstHide)
                     {
                         StartCoroutine(scriptMap2D.settlements[i].transform.GetChild(0).transform.GetChild(0).GetComponent<WarpTextAround>().WarpText());
                     }
                 }
             }
-            isOk = false;
+            firstStateChange = false;
 
             if (!activate)
             {
-                isOk2 = false;
+                firstHide = false;
             }
             yield return null;
         }
@@ -1952,7 +1952,7 @@ namespace GoTMap
             }
         }
     
-        IEnumerator onnn()
+        IEnumerator delayedDarkInputFields()
         {
             yield return new WaitForSeconds(2f);
             foreach (MaterialInputField inputField in darkModeMUI)
@@ -2133,12 +2133,12 @@ namespace GoTMap
         }
         private void LateUpdate()
         {
-            var myDouble = Math.Round(charScrollbar.value, 2);
+            var scrollbarValue = Math.Round(charScrollbar.value, 2);
             if (searchCharacterInputText.text.Length == 0)
             {
-                if (lastScrollbarValue - myDouble >= 0.03f && myDouble != 0)
+                if (lastScrollbarValue - scrollbarValue >= 0.03f && scrollbarValue != 0)
                 {
-                    lastScrollbarValue = myDouble;
+                    lastScrollbarValue = scrollbarValue;
                     for (int i = pos * 12; i < ((pos + 1) * 13 + 5) && i < characters.Count; i++)
                     {
                         characters[i].transform.GetChild(1).gameObject.SetActive(true);
@@ -2153,9 +2153,9 @@ namespace GoTMap
 
                 }
 
-                else if (myDouble - lastScrollbarValue >= 0.03f && myDouble != 0)
+                else if (scrollbarValue - lastScrollbarValue >= 0.03f && scrollbarValue != 0)
                 {
-                    lastScrollbarValue = myDouble;
+                    lastScrollbarValue = scrollbarValue;
                     for (int i = pos * 12; i < ((pos + 1) * 13 + 5) && i < characters.Count; i++)
                     {
                         characters[i].transform.GetChild(1).gameObject.SetActive(false);
