@@ -308,8 +308,7 @@ namespace GoTMap
 
         void InitLandscapeSupport()
         {
-            bool allowReverseLandscape = false;
-            allowReverseLandscape = AndroidRotationLockUtil.AllowAutorotation();
+            bool allowReverseLandscape = AndroidRotationLockUtil.AllowAutorotation();
             Screen.autorotateToPortrait = true;
             Screen.autorotateToPortraitUpsideDown = allowReverseLandscape;
             Screen.autorotateToLandscapeLeft = allowReverseLandscape;
@@ -971,7 +970,7 @@ namespace GoTMap
                 infoPanelArrow.GetComponent<RectTransform>().transform.localEulerAngles = new Vector3(0f, 0f, 90f);
                 miniPanelHeight.offsetMax = new Vector2(miniPanelHeight.offsetMax.x, 2.41f);
                 miniPanelHeight.offsetMin = new Vector2(miniPanelHeight.offsetMin.x, -55f);
-                miniPanelContent.offsetMax = new Vector2(miniPanelContent.offsetMax.x, 00f);
+                miniPanelContent.offsetMax = new Vector2(miniPanelContent.offsetMax.x, 0f);
                 miniPanelScrollbar.SetActive(true);
                 panelDirection = true;
             }
@@ -1025,7 +1024,7 @@ namespace GoTMap
                 infoSceneArrow.GetComponent<RectTransform>().transform.localEulerAngles = new Vector3(0f, 0f, 90f);
                 miniSceneHeight.offsetMax = new Vector2(miniSceneHeight.offsetMax.x, 2.41f);
                 miniSceneHeight.offsetMin = new Vector2(miniSceneHeight.offsetMin.x, -55f);
-                miniSceneContent.offsetMax = new Vector2(miniSceneContent.offsetMax.x, 00f);
+                miniSceneContent.offsetMax = new Vector2(miniSceneContent.offsetMax.x, 0f);
                 miniSceneScrollbar.SetActive(true);
                 sceneDirection = true;
                 sceneButtonContent.SetActive(true);
@@ -1172,11 +1171,10 @@ namespace GoTMap
 
         public void getCharInfo(int char_id, bool isScene)
         {
-            List<singleCharData> sCData = new List<singleCharData>();
             singleCharHistoryContent.offsetMax = new Vector2(singleCharHistoryContent.offsetMax.x, 0f);
             singleCharDescriptionContent.offsetMax = new Vector2(singleCharDescriptionContent.offsetMax.x, 0f);
 
-            sCData = dbManager.Query<singleCharData>("select a.ID, a.NAME, a.PORTRAIT, b.MORE_INFO, b.DESCRIPTION, b.HISTORY from xxgot_characters a join xxgot_characters_tl b on a.id = b.character_id where b.language = ? and a.id = ?", language, char_id);
+            List<singleCharData> sCData = dbManager.Query<singleCharData>("select a.ID, a.NAME, a.PORTRAIT, b.MORE_INFO, b.DESCRIPTION, b.HISTORY from xxgot_characters a join xxgot_characters_tl b on a.id = b.character_id where b.language = ? and a.id = ?", language, char_id);
             singleScreenViewScript.Transition("SingleChar");
 	        foreach (singleCharData scData in sCData)
 	        {
@@ -1184,8 +1182,7 @@ namespace GoTMap
                 singleCharDescription.text = scData.DESCRIPTION + "\n\n";
                 singleCharHistory.text = scData.HISTORY;
                 moreInfoLink = scData.MORE_INFO;
-                List<characterQuoteData> cQData = new List<characterQuoteData>();
-                cQData = dbManager.Query<characterQuoteData>("select cq.CHARACTER_ID_1, cq.CHARACTER_ID_2, c1.PORTRAIT as PORTRAIT1, c2.PORTRAIT as PORTRAIT2, cq.QUOTE, " +
+                List<characterQuoteData> cQData = dbManager.Query<characterQuoteData>("select cq.CHARACTER_ID_1, cq.CHARACTER_ID_2, c1.PORTRAIT as PORTRAIT1, c2.PORTRAIT as PORTRAIT2, cq.QUOTE, " +
                     "cq.QUOTE_SOURCE, c1.NAME as NAME1, c2.NAME as NAME2 " +
                     "from xxgot_characters_quotes cq " +
                     "join xxgot_characters c1 on c1.id = cq.character_id_1 " +
@@ -1233,7 +1230,7 @@ namespace GoTMap
                             newZoneObject.transform.GetChild(2).transform.GetChild(0).transform.GetChild(0).gameObject.SetActive(false);
                             newZoneObject.GetComponent<LayoutElement>().minHeight = 128f;
                         }
-                        else if ((cQData2.PORTRAIT1) == null)
+                        else if (cQData2.PORTRAIT1 == null)
                         {
                             image.sprite = miscAssetBundle.LoadAsset<Sprite>("unknown");
                         }
@@ -1245,7 +1242,7 @@ namespace GoTMap
                     catch (Exception e)
                     {
                         Debug.Log(e);
-                        image.sprite = image.sprite = miscAssetBundle.LoadAsset<Sprite>("unknown");
+                        image.sprite = miscAssetBundle.LoadAsset<Sprite>("unknown");
                     }
 
                     Image image2 = newZoneObject.transform.GetChild(2).transform.GetChild(0).transform.GetChild(1).transform.GetChild(0).gameObject.GetComponent<Image>();
@@ -1260,7 +1257,7 @@ namespace GoTMap
                             newZoneObject.transform.GetChild(2).transform.GetChild(0).transform.GetChild(1).gameObject.SetActive(false);
                             newZoneObject.GetComponent<LayoutElement>().minHeight = 128f;
                         }
-                        else if ((cQData2.PORTRAIT2) == null)
+                        else if (cQData2.PORTRAIT2 == null)
                         {
                             image2.sprite = miscAssetBundle.LoadAsset<Sprite>("unknown");
                         }
@@ -1702,7 +1699,6 @@ namespace GoTMap
             tvSeriesParent.transform.localPosition = Vector3.zero;
             epData = dbManager.Query<episodeData>("select a.ID, a.EPISODE_NUMBER, EPISODE_IMAGE, AIR_DATE, EPISODE_NAME, EPISODE_SYNOPSIS " + 
                 "from xxgot_episodes a join xxgot_episodes_tl b on b.episode_id = a.id where season_id = ? and b.language = ?", season, language);
-            var j = 1;
             StartCoroutine(DoDestroyObjects(episodeItems));
             episodeItems.Clear();
 
@@ -1714,10 +1710,9 @@ namespace GoTMap
                 newZoneObject.name = esData2.EPISODE_IMAGE;
                 int tempID = esData2.ID;
                 newZoneObject.GetComponent<Button>().onClick.AddListener(() => goToEpisode(tempID));
-                string tempText = "<size=20><b><align=\"center\">" + esData2.EPISODE_NAME + "</align></b></size>\n\n" + esData2.EPISODE_SYNOPSIS;
-                string tempText2 = "Season " + season + " Episode " + esData2.EPISODE_NUMBER;
-                string tempText3 = esData2.EPISODE_IMAGE;
-                newZoneObject.transform.GetChild(1).GetComponent<Button>().onClick.AddListener(() => getEpisodeInfo(tempID, tempText, tempText2, tempText3));
+                string episodeSynopsis = "<size=20><b><align=\"center\">" + esData2.EPISODE_NAME + "</align></b></size>\n\n" + esData2.EPISODE_SYNOPSIS;
+                string barTitle = "Season " + season + " Episode " + esData2.EPISODE_NUMBER;
+                newZoneObject.transform.GetChild(1).GetComponent<Button>().onClick.AddListener(() => getEpisodeInfo(tempID, episodeSynopsis, barTitle, esData2.EPISODE_IMAGE));
                 Image image = newZoneObject.transform.GetChild(0).gameObject.GetComponent<Image>();
                 try
                 {
@@ -1732,7 +1727,6 @@ namespace GoTMap
                 TextMeshProUGUI desc = newZoneObject.GetComponentInChildren<TextMeshProUGUI>();
                 desc.text = "<size=15><b>S" + season + "E" + esData2.EPISODE_NUMBER + " - " + esData2.EPISODE_NAME + "</b></size>\n";
                 episodeItems.Add(newZoneObject);
-                j++;
             }
 
 	    }
@@ -1772,9 +1766,8 @@ namespace GoTMap
         {
             singleEpisodeHeader.text = barTitle;
             singleEpisodeText.text = episodeSynopsis;
-            int tempID = episodeID;
             goToEpisodeButton.GetComponent<Button>().onClick.RemoveAllListeners();
-            goToEpisodeButton.GetComponent<Button>().onClick.AddListener(() => goToEpisode(tempID));
+            goToEpisodeButton.GetComponent<Button>().onClick.AddListener(() => goToEpisode(episodeID));
             try
             {
                 singleEpisodeImage.sprite = episodeAssetBundle.LoadAsset<Sprite>(episodeImage);
@@ -1791,7 +1784,6 @@ namespace GoTMap
         public void recapGenerateSceneCharacters(List<sceneBubbleCharacterData> bubbleCharData)
         {
             StartCoroutine(DoDestroyObjects(charSceneInfo));
-            var j = 1;
             charSceneInfo.Clear();
             foreach (sceneBubbleCharacterData charData in bubbleCharData)
             {
@@ -1828,7 +1820,6 @@ namespace GoTMap
                     newZoneObject.transform.GetChild(0).transform.GetChild(0).transform.GetChild(0).gameObject.SetActive(true);
                 }
                 charSceneInfo.Add(newZoneObject);
-                j++;
             }
         }
 
