@@ -674,14 +674,14 @@ namespace GoTMap
             if (book)
             {
                 isBook = true;
-                sceneButtonContentText.gameObject.transform.parent.transform.parent.gameObject.SetActive(false);
+                sceneButtonContentText.transform.parent.parent.gameObject.SetActive(false);
                 ES2.Save(recapEpisode, "settings.gal?tag=lastBookChapter");
             }
 
             else if (checkEpExists.Count > 1)
             {
                 isBook = false;
-                sceneButtonContentText.gameObject.transform.parent.transform.parent.gameObject.SetActive(true);
+                sceneButtonContentText.transform.parent.parent.gameObject.SetActive(true);
                 ES2.Save(recapEpisode, "settings.gal?tag=lastEpisode");
 
             }
@@ -1155,7 +1155,7 @@ namespace GoTMap
             {
                 try
                 {
-                    characters[i].GetComponent<LayoutElement>().minHeight = Mathf.Max(characters[i].transform.GetChild(1).transform.GetChild(1).GetComponent<RectTransform>().rect.height,114) + 14;
+                    characters[i].GetComponent<LayoutElement>().minHeight = Mathf.Max(characters[i].transform.GetChild(1).GetChild(1).GetComponent<RectTransform>().rect.height,114) + 14;
                 }
                 catch (Exception e)
                 {
@@ -1206,7 +1206,7 @@ namespace GoTMap
                     }
                     if (tID != 0)
                     {
-                        newZoneObject.transform.GetChild(2).transform.GetChild(0).transform.GetChild(0).gameObject.GetComponent<Button>().onClick.AddListener(() => getCharInfo(tID, false));
+                        newZoneObject.transform.GetChild(2).GetChild(0).GetChild(0).GetComponent<Button>().onClick.AddListener(() => getCharInfo(tID, false));
                     }
                     int tID2 = 0;
                     if (cQData2.CHARACTER_ID_2 != null && cQData2.CHARACTER_ID_2 != String.Empty)
@@ -1215,10 +1215,10 @@ namespace GoTMap
                     }
                     if (tID2 != 0)
                     {
-                        newZoneObject.transform.GetChild(2).transform.GetChild(0).transform.GetChild(1).gameObject.GetComponent<Button>().onClick.AddListener(() => getCharInfo(tID2, false));
+                        newZoneObject.transform.GetChild(2).GetChild(0).GetChild(1).GetComponent<Button>().onClick.AddListener(() => getCharInfo(tID2, false));
                     }
 
-                    Image image = newZoneObject.transform.GetChild(2).transform.GetChild(0).transform.GetChild(0).transform.GetChild(0).gameObject.GetComponent<Image>();
+                    Image image = newZoneObject.transform.GetChild(2).GetChild(0).GetChild(0).GetChild(0).GetComponent<Image>();
                     try
                     {
                         if (cQData2.CHARACTER_ID_1 == "0")
@@ -1227,7 +1227,7 @@ namespace GoTMap
                         }
                         else if (cQData2.CHARACTER_ID_1 == null || cQData2.CHARACTER_ID_1 == String.Empty)
                         {
-                            newZoneObject.transform.GetChild(2).transform.GetChild(0).transform.GetChild(0).gameObject.SetActive(false);
+                            newZoneObject.transform.GetChild(2).GetChild(0).GetChild(0).gameObject.SetActive(false);
                             newZoneObject.GetComponent<LayoutElement>().minHeight = 128f;
                         }
                         else if (cQData2.PORTRAIT1 == null)
@@ -1245,7 +1245,7 @@ namespace GoTMap
                         image.sprite = miscAssetBundle.LoadAsset<Sprite>("unknown");
                     }
 
-                    Image image2 = newZoneObject.transform.GetChild(2).transform.GetChild(0).transform.GetChild(1).transform.GetChild(0).gameObject.GetComponent<Image>();
+                    Image image2 = newZoneObject.transform.GetChild(2).GetChild(0).GetChild(1).GetChild(0).GetComponent<Image>();
                     try
                     {
                         if (cQData2.CHARACTER_ID_2 == "0")
@@ -1254,7 +1254,7 @@ namespace GoTMap
                         }
                         else if (cQData2.CHARACTER_ID_2 == null || cQData2.CHARACTER_ID_2 == String.Empty)
                         {
-                            newZoneObject.transform.GetChild(2).transform.GetChild(0).transform.GetChild(1).gameObject.SetActive(false);
+                            newZoneObject.transform.GetChild(2).GetChild(0).GetChild(1).gameObject.SetActive(false);
                             newZoneObject.GetComponent<LayoutElement>().minHeight = 128f;
                         }
                         else if (cQData2.PORTRAIT2 == null)
@@ -1271,10 +1271,10 @@ namespace GoTMap
                         Debug.Log(e);
                         image2.sprite = miscAssetBundle.LoadAsset<Sprite>("unknown");
                     }
-                    newZoneObject.transform.GetChild(2).transform.GetChild(0).transform.GetChild(0).transform.GetChild(0).transform.GetChild(0).transform.GetChild(0).GetComponent<TextMeshProUGUI>().text = cQData2.NAME1;
-                    newZoneObject.transform.GetChild(2).transform.GetChild(0).transform.GetChild(1).transform.GetChild(0).transform.GetChild(0).transform.GetChild(0).GetComponent<TextMeshProUGUI>().text = cQData2.NAME2;
+                    newZoneObject.transform.GetChild(2).GetChild(0).GetChild(0).GetChild(0).GetChild(0).GetChild(0).GetComponent<TextMeshProUGUI>().text = cQData2.NAME1;
+                    newZoneObject.transform.GetChild(2).GetChild(0).GetChild(1).GetChild(0).GetChild(0).GetChild(0).GetComponent<TextMeshProUGUI>().text = cQData2.NAME2;
 
-                    TextMeshProUGUI desc = newZoneObject.transform.GetChild(2).transform.GetChild(1).GetComponent<TextMeshProUGUI>();
+                    TextMeshProUGUI desc = newZoneObject.transform.GetChild(2).GetChild(1).GetComponent<TextMeshProUGUI>();
                     desc.text = "<size=13><b>" + cQData2.QUOTE_SOURCE + "</b>\n\n</size><size=13>" + cQData2.QUOTE + "</size>";
                     if (dark)
                     {
@@ -1342,15 +1342,15 @@ namespace GoTMap
         {
             for (int i = 0; i < singleQuoteRows.Count; i++)
             {
-                if (singleQuoteRows[i].transform.GetChild(2).transform.GetChild(0).transform.GetChild(0).gameObject.activeSelf &&
-                    singleQuoteRows[i].transform.GetChild(2).transform.GetChild(0).transform.GetChild(1).gameObject.activeSelf)
+                if (singleQuoteRows[i].transform.GetChild(2).GetChild(0).GetChild(0).gameObject.activeSelf &&
+                    singleQuoteRows[i].transform.GetChild(2).GetChild(0).GetChild(1).gameObject.activeSelf)
                 {
-                    singleQuoteRows[i].GetComponent<LayoutElement>().minHeight = Mathf.Max(singleQuoteRows[i].transform.GetChild(2).transform.GetChild(1).GetComponent<RectTransform>().rect.height, 226f) + 14;
+                    singleQuoteRows[i].GetComponent<LayoutElement>().minHeight = Mathf.Max(singleQuoteRows[i].transform.GetChild(2).GetChild(1).GetComponent<RectTransform>().rect.height, 226f) + 14;
                 }
 
                 else
                 {
-                    singleQuoteRows[i].GetComponent<LayoutElement>().minHeight = Mathf.Max(singleQuoteRows[i].transform.GetChild(2).transform.GetChild(1).GetComponent<RectTransform>().rect.height, 114f) + 14;
+                    singleQuoteRows[i].GetComponent<LayoutElement>().minHeight = Mathf.Max(singleQuoteRows[i].transform.GetChild(2).GetChild(1).GetComponent<RectTransform>().rect.height, 114f) + 14;
                 }
             }
         }
@@ -1383,7 +1383,7 @@ namespace GoTMap
                 newZoneObject.name = scriptMap2D.areaNames[j];
                 string tName = scriptMap2D.areaNames[j];
                 newZoneObject.GetComponent<Button>().onClick.AddListener(() => getAreaInfo(tName));
-                TextMeshProUGUI desc = newZoneObject.transform.GetChild(1).gameObject.GetComponent<TextMeshProUGUI>();
+                TextMeshProUGUI desc = newZoneObject.transform.GetChild(1).GetComponent<TextMeshProUGUI>();
                 desc.text = "<size=16>" + scriptMap2D.areaNames[j] + "\n</size>";
 
                 if (dark)
@@ -1450,7 +1450,7 @@ namespace GoTMap
                 {
                     if (infoType[i] != "Area" && infoType[i] != "Area12" || infoType[i] == "City")
                     {
-                        desc = scriptMap2D.settlements[i].transform.GetChild(0).transform.GetChild(1).GetComponent<TextMeshProUGUI>();
+                        desc = scriptMap2D.settlements[i].transform.GetChild(0).GetChild(1).GetComponent<TextMeshProUGUI>();
                     }
                     infoPanelHeaderText.GetComponent<Text>().text = infoHeader[i] + " - " + infoType2[i];
                     if (infoType[i] == "Area12" || infoType[i] == "Area")
@@ -1504,7 +1504,7 @@ namespace GoTMap
                 newZoneObject.name = scriptMap2D.settlementNames[j];
                 string tName = scriptMap2D.settlementNames[j];
                 newZoneObject.GetComponent<Button>().onClick.AddListener(() => getSettlementInfo(tName));
-                TextMeshProUGUI desc = newZoneObject.transform.GetChild(1).gameObject.GetComponent<TextMeshProUGUI>();
+                TextMeshProUGUI desc = newZoneObject.transform.GetChild(1).GetComponent<TextMeshProUGUI>();
                 desc.text = "<size=16>" + scriptMap2D.settlementNames[j] + "\n</size>";
 
                 if (dark)
@@ -1586,7 +1586,7 @@ namespace GoTMap
                 newZoneObject.name = bData2.CHAPTER_NAME;
                 int tempID = bData2.ID;
                 newZoneObject.GetComponent<Button>().onClick.AddListener(() => goToBookChapter(tempID));
-                TextMeshProUGUI desc = newZoneObject.transform.GetChild(1).gameObject.GetComponent<TextMeshProUGUI>();
+                TextMeshProUGUI desc = newZoneObject.transform.GetChild(1).GetComponent<TextMeshProUGUI>();
                 desc.text = "<size=16>" + bData2.CHAPTER_NAME + " - " + bData2.CHAPTER_CHRONOLOGY + "\n</size>";
                 bookChapters.Add(newZoneObject);
                 
@@ -1713,7 +1713,7 @@ namespace GoTMap
                 string episodeSynopsis = "<size=20><b><align=\"center\">" + esData2.EPISODE_NAME + "</align></b></size>\n\n" + esData2.EPISODE_SYNOPSIS;
                 string barTitle = "Season " + season + " Episode " + esData2.EPISODE_NUMBER;
                 newZoneObject.transform.GetChild(1).GetComponent<Button>().onClick.AddListener(() => getEpisodeInfo(tempID, episodeSynopsis, barTitle, esData2.EPISODE_IMAGE));
-                Image image = newZoneObject.transform.GetChild(0).gameObject.GetComponent<Image>();
+                Image image = newZoneObject.transform.GetChild(0).GetComponent<Image>();
                 try
                 {
                     image.sprite = episodeAssetBundle.LoadAsset<Sprite>(esData2.EPISODE_IMAGE);
@@ -1802,7 +1802,7 @@ namespace GoTMap
                 int tempID = charData.CHARACTER_ID;
                 newZoneObject.GetComponentInChildren<Button>(true).onClick.AddListener(() => getCharInfo(tempID, false));
 
-                Image image = newZoneObject.transform.GetChild(0).transform.GetChild(0).gameObject.GetComponent<Image>();
+                Image image = newZoneObject.transform.GetChild(0).GetChild(0).GetComponent<Image>();
                 if (charData.PORTRAIT == "unknown")
                 {
                     image.sprite = miscAssetBundle.LoadAsset<Sprite>("unknown");
@@ -1817,7 +1817,7 @@ namespace GoTMap
                 desc.text = "<size=15><b>" + charData.NAME + "</b>";
                 if (charData.DEAD == "1")
                 {
-                    newZoneObject.transform.GetChild(0).transform.GetChild(0).transform.GetChild(0).gameObject.SetActive(true);
+                    newZoneObject.transform.GetChild(0).GetChild(0).GetChild(0).gameObject.SetActive(true);
                 }
                 charSceneInfo.Add(newZoneObject);
             }
@@ -1845,7 +1845,7 @@ namespace GoTMap
                     scriptMap2D.settlements[i].SetActive(activate);
                     if (activate && firstStateChange)
                     {
-                        StartCoroutine(scriptMap2D.settlements[i].transform.GetChild(0).transform.GetChild(0).GetComponent<WarpTextAround>().WarpText());
+                        StartCoroutine(scriptMap2D.settlements[i].transform.GetChild(0).GetChild(0).GetComponent<WarpTextAround>().WarpText());
                     }
                 }
 
@@ -1854,7 +1854,7 @@ namespace GoTMap
                     scriptMap2D.settlements[i].SetActive(!activate);
                     if (scriptMap2D.settlementTypes[i] == "Area" && !activate && !firstStateChange && firstHide)
                     {
-                        StartCoroutine(scriptMap2D.settlements[i].transform.GetChild(0).transform.GetChild(0).GetComponent<WarpTextAround>().WarpText());
+                        StartCoroutine(scriptMap2D.settlements[i].transform.GetChild(0).GetChild(0).GetComponent<WarpTextAround>().WarpText());
                     }
                 }
             }
@@ -2015,7 +2015,7 @@ namespace GoTMap
                 foreach (GameObject character in characters)
                 {
                     character.transform.GetChild(1).GetComponent<Image>().color = new Color(0.1f, 0.1f, 0.1f, 1f);
-                    character.transform.GetChild(1).transform.GetChild(1).GetComponent<TextMeshProUGUI>().color = new Color(1f, 1f, 1f, 1f);
+                    character.transform.GetChild(1).GetChild(1).GetComponent<TextMeshProUGUI>().color = new Color(1f, 1f, 1f, 1f);
                 }
             }
             else if (!value)
@@ -2060,7 +2060,7 @@ namespace GoTMap
                 foreach (GameObject character in characters)
                 {
                     character.transform.GetChild(1).GetComponent<Image>().color = new Color(1f, 1f, 1f, 1f);
-                    character.transform.GetChild(1).transform.GetChild(1).GetComponent<TextMeshProUGUI>().color = new Color(0.1f, 0.1f, 0.1f, 1f);
+                    character.transform.GetChild(1).GetChild(1).GetComponent<TextMeshProUGUI>().color = new Color(0.1f, 0.1f, 0.1f, 1f);
                 }
             }
             CreateArea();

@@ -260,7 +260,7 @@ namespace GoTMap
 
 				// This depends on the prefab having the portrait Image three levels down through
 				// the first child each time.
-				Image charPortraitImage = CharInfoGameObject.transform.GetChild(0).transform.GetChild(0).transform.GetChild(0).gameObject.GetComponent<Image>();
+				Image charPortraitImage = CharInfoGameObject.transform.GetChild(0).GetChild(0).GetChild(0).GetComponent<Image>();
 
 				// "unknown" portraits come from the misc bundle; every other name must exist in
 				// the character bundle.
