@@ -32,7 +32,7 @@ namespace GoTMap
 		/// Shared row index across both loaders: settlements fill slots from 0 and areas continue
 		/// where settlements stopped.
 		/// </summary>
-		private int i;
+		private int infoIndex;
 		[SerializeField]
 		private GameObject mapSettlementPrefab;
 
@@ -77,7 +77,7 @@ namespace GoTMap
 			yield return new WaitForSeconds(.2f);
 
 			// Must be reset here, because getAreaInfo appends after the last settlement index.
-			i = 0;
+			infoIndex = 0;
 
 			// Settlements visuals
 			List<infoTextData> options =
@@ -91,35 +91,35 @@ namespace GoTMap
 
 			foreach (infoTextData option in options)
 			{
-				gotGUIScript.infoHeader[i] = option.NAME;
+				gotGUIScript.infoHeader[infoIndex] = option.NAME;
 
 				// Custom entries are shown as "City" whatever their stored type, while infoType2
 				// keeps the raw type.
 				if (option.IS_CUSTOM == 1)
 				{
-					gotGUIScript.infoType[i] = "City";
+					gotGUIScript.infoType[infoIndex] = "City";
 				} 
 				else
 				{
-					gotGUIScript.infoType[i] = option.TYPE;
+					gotGUIScript.infoType[infoIndex] = option.TYPE;
 				}
 				
-				gotGUIScript.infoType2[i] = option.TYPE;
+				gotGUIScript.infoType2[infoIndex] = option.TYPE;
 
 				GameObject SettlementGameObject = Instantiate(mapSettlementPrefab, transform, false);
-				Settlement Settlement_ = SettlementGameObject.GetComponent<Settlement>();
+				Settlement settlement = SettlementGameObject.GetComponent<Settlement>();
 
 				SettlementGameObject.name = option.NAME;
 				SettlementGameObject.transform.position = new Vector3(option.X_AXIS, option.Y_AXIS, -0.14f);
-				Settlement_.textPosition.localPosition = new Vector3(0, 0.7f * option.TEXT_POSITION, 0);
+				settlement.textPosition.localPosition = new Vector3(0, 0.7f * option.TEXT_POSITION, 0);
 
 				// Castles keep whatever sprite the prefab already has.
 				if (option.TYPE != "Castle")
 				{
-					Settlement_.image.sprite = iconsAssetBundle.LoadAsset <Sprite>(option.TYPE);
+					settlement.image.sprite = iconsAssetBundle.LoadAsset <Sprite>(option.TYPE);
 				}
 				
-				Settlement_.textMeshPRO.text = option.NAME;
+				settlement.textMeshPRO.text = option.NAME;
 
 				if (option.IS_CUSTOM == 1)
 				{
@@ -133,26 +133,26 @@ namespace GoTMap
 				// except City gets the smallest; cities and custom entries keep the prefab size.
 				if (option.TYPE == "Ruins" || option.TYPE == "Town")
 				{
-					Settlement_.boxCollider.size = new Vector3(0.3f, 0.3f, 1f);
-					Settlement_.canvasScale.localScale = new Vector3(0.2f, 0.2f, 1f);
+					settlement.boxCollider.size = new Vector3(0.3f, 0.3f, 1f);
+					settlement.canvasScale.localScale = new Vector3(0.2f, 0.2f, 1f);
 				} else if (option.TYPE != "City" && option.TYPE != "Ruins" && option.TYPE != "Town" && option.IS_CUSTOM == 0)
 				{
-					Settlement_.boxCollider.size = new Vector3(0.2f, 0.2f, 1f);
-					Settlement_.canvasScale.localScale = new Vector3(0.1f, 0.1f, 1f);
+					settlement.boxCollider.size = new Vector3(0.2f, 0.2f, 1f);
+					settlement.canvasScale.localScale = new Vector3(0.1f, 0.1f, 1f);
 				}
 				else
 				{
 					SettlementGameObject.SetActive(true);
 				}
 
-				if (gotGUIScript.infoType[i] == "City") // Only if it's marked as important do we need to add to String
+				if (gotGUIScript.infoType[infoIndex] == "City") // Only if it's marked as important do we need to add to String
 				{
 					gotGUIScript.cities.Add(SettlementGameObject);
 				}
 
 				settlementNames.Add(option.NAME);
 				settlements.Add(SettlementGameObject);
-				i++;
+				infoIndex++;
 			}
 
 			// Started as a new coroutine, so this one ends before the area loading begins.
@@ -195,13 +195,13 @@ namespace GoTMap
 
 			foreach (areaData option in options)
 			{
-				gotGUIScript.infoHeader[i] = option.NAME;
+				gotGUIScript.infoHeader[infoIndex] = option.NAME;
 
 				GameObject areaGameObject = new GameObject(option.NAME);
 				areaGameObject.tag = "Area";
 				areaGameObject.transform.parent = transform;
 				areaGameObject.transform.position = new Vector3(option.X, option.Y, -0.14f);
-				areaGameObject.transform.rotation = Quaternion.Euler(new Vector3(0, 0, option.ROTATION));
+				areaGameObject.transform.rotation = Quaternion.Euler(0, 0, option.ROTATION);
 
 				BoxCollider areaCollider = areaGameObject.AddComponent<BoxCollider>();
 
@@ -237,7 +237,7 @@ namespace GoTMap
 
 				GameObject canvasGameObject = new GameObject("Canvas");
 				canvasGameObject.transform.parent = areaGameObject.transform;
-				canvasGameObject.transform.localPosition = new Vector3(0, 0, 0);
+				canvasGameObject.transform.localPosition = Vector3.zero;
 				canvasGameObject.transform.localScale = new Vector3(cityImageScale, cityImageScale, 1);
 
 				Canvas areaCanvas = canvasGameObject.AddComponent<Canvas>();
@@ -245,9 +245,9 @@ namespace GoTMap
 
 				GameObject areaTextGameObject = new GameObject("Text");
 				areaTextGameObject.transform.parent = canvasGameObject.transform;
-				areaTextGameObject.transform.localPosition = new Vector3(0, 0, 0);
+				areaTextGameObject.transform.localPosition = Vector3.zero;
 				areaTextGameObject.transform.localScale = new Vector3(0.3f, 0.3f, 1);
-				areaTextGameObject.transform.rotation = Quaternion.Euler(new Vector3(0, 0, option.ROTATION));
+				areaTextGameObject.transform.rotation = Quaternion.Euler(0, 0, option.ROTATION);
 				TMP_Text areaTextMeshPro = areaTextGameObject.AddComponent<TextMeshPro>();
 				areaTextMeshPro.text = option.NAME;
 				areaTextMeshPro.alignment = TextAlignmentOptions.Center;
@@ -259,8 +259,8 @@ namespace GoTMap
 					areaGameObject.tag = "Area12";
 				}
 				// The tag must be final before it is stored here and in settlementTypes.
-				gotGUIScript.infoType[i] = areaGameObject.tag;
-				gotGUIScript.infoType2[i] = option.AREA_TYPE;
+				gotGUIScript.infoType[infoIndex] = areaGameObject.tag;
+				gotGUIScript.infoType2[infoIndex] = option.AREA_TYPE;
 
 				// Set custom font
 				areaTextMeshPro.font = Resources.Load("Fonts/" + option.FONT_TYPE, typeof(TMP_FontAsset)) as TMP_FontAsset;
@@ -280,9 +280,9 @@ namespace GoTMap
 					// is offset 0.3 and scaled 0.5.
 					areaImageGameObject.transform.localPosition = new Vector3(0, 0.1f * option.FONT_SIZE/5f, 0.1f);
 					areaImageGameObject.transform.localScale = new Vector3(option.FONT_SIZE/30f, option.FONT_SIZE/30f, 1);
-					Image areaImage_ = areaImageGameObject.AddComponent<Image>();
-					areaImage_.sprite = iconsAssetBundle.LoadAsset <Sprite>("forest");
-					areaImage_.rectTransform.sizeDelta = Vector2.one;
+					Image areaImage = areaImageGameObject.AddComponent<Image>();
+					areaImage.sprite = iconsAssetBundle.LoadAsset <Sprite>("forest");
+					areaImage.rectTransform.sizeDelta = Vector2.one;
 				}
 
 				if (areaGameObject.tag == "Area") // only set those to inactive which have small font, otherwise they would be deactivated as well
@@ -291,7 +291,7 @@ namespace GoTMap
 				}
 
 				areaNames.Add(option.NAME);
-				i++;
+				infoIndex++;
 			}
 
 			StartCoroutine(gotGUIScript.CreateCharacter());
