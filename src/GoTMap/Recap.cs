@@ -81,11 +81,11 @@ namespace GoTMap
 		public void GenerateSceneBubbles(bool book, int episodeID, string language, GameObject sceneBubblePrefab, GameObject bubbleParent, GameObject currentSceneParticle)
 		{
 			List<sceneInfoData> sceneInfoOptions = new List<sceneInfoData>();
-			List<singleChapterData> sceneInfoOption = new List<singleChapterData>();
+			List<singleChapterData> chapterInfoOptions = new List<singleChapterData>();
 
 			if (book)
 			{
-				sceneInfoOption =
+				chapterInfoOptions =
 					dbManager.Query<singleChapterData>(
 						"select ch.ID, ch.CHAPTER_ORDER, loc.LOCATION, loc.X_AXIS, loc.Y_AXIS, ch.CHAPTER_NAME, ch.CHAPTER_CHRONOLOGY, ch.SHORT_SYNOPSIS, ch.FULL_SYNOPSIS " +
 						"from xxgot_chapters ch join xxgot_locations loc on loc.id = ch.LOCATION_ID where ch.id = " + episodeID + "");
@@ -99,7 +99,7 @@ namespace GoTMap
 				infoSceneName = new string[1];
 				DestroySceneBubbles();
 				sceneBubbles.Clear();
-				foreach (singleChapterData sceneOption in sceneInfoOption)
+				foreach (singleChapterData sceneOption in chapterInfoOptions)
 				{
 					// The bubble name is location plus order; a bubble already carrying that name
 					// under BubbleParent is not created again.
@@ -254,8 +254,8 @@ namespace GoTMap
 				
 				// Character j sits at angle (n - j + 1)/n of a full turn, so the first one lands
 				// at 360 degrees and the rest go clockwise.
-				float posX = sceneX + (radius * Mathf.Cos((sceneBubbleCharacterOptions.Count - j + 1) * 1f / sceneBubbleCharacterOptions.Count * (float)Math.PI * 2f));
-				float posY = sceneY + (radius * Mathf.Sin((sceneBubbleCharacterOptions.Count - j + 1) * 1f / sceneBubbleCharacterOptions.Count * (float)Math.PI * 2f));
+				float posX = sceneX + (radius * Mathf.Cos((sceneBubbleCharacterOptions.Count - j + 1) * 1f / sceneBubbleCharacterOptions.Count * Mathf.PI * 2f));
+				float posY = sceneY + (radius * Mathf.Sin((sceneBubbleCharacterOptions.Count - j + 1) * 1f / sceneBubbleCharacterOptions.Count * Mathf.PI * 2f));
 				CharInfoGameObject.transform.position = new Vector3(posX, posY, -1.01f);
 
 				// This depends on the prefab having the portrait Image three levels down through

@@ -87,6 +87,7 @@ namespace UnityEngine
 
 	public static class Mathf
 	{
+		public const float PI = (float)Math.PI;
 		public const float Deg2Rad = (float)(Math.PI / 180);
 
 		public static float Ceil(float f) { return (float)Math.Ceiling(f); }
