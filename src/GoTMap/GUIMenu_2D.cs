@@ -288,7 +288,7 @@ namespace GoTMap
             UM_AdManager.OnInterstitialLoaded += HandleOnInterstitialLoaded;
             UM_AdManager.OnInterstitialLoadFail += HandleOnInterstitialLoadFail;
             UM_AdManager.OnInterstitialClosed += HandleOnInterstitialClosed;
-            StartCoroutine(WWW_UM());
+            StartCoroutine(ConnectBillingClient());
 
             GA_Manager.StartTracking();
 
@@ -429,7 +429,7 @@ namespace GoTMap
             }));
         }
 
-        IEnumerator WWW_UM()
+        IEnumerator ConnectBillingClient()
         {
             try
             {
@@ -1094,41 +1094,41 @@ namespace GoTMap
             {
                 if (cData.PORTRAIT != null)
                 {
-                    GameObject newZoneObject = Instantiate(m_CharItemPrefab, characterParent.transform, false);
-                    newZoneObject.name = cData.NAME;
+                    GameObject newItemObject = Instantiate(m_CharItemPrefab, characterParent.transform, false);
+                    newItemObject.name = cData.NAME;
                     int tID = cData.ID;
-                    Character tScript = newZoneObject.GetComponent<Character>();
-                    tScript.charButton.onClick.AddListener(() => getCharInfo(tID, false));
-                    tScript.charGO.SetActive(false);
+                    Character characterScript = newItemObject.GetComponent<Character>();
+                    characterScript.charButton.onClick.AddListener(() => getCharInfo(tID, false));
+                    characterScript.charGO.SetActive(false);
                     if (cData.PORTRAIT != "unknown")
                     {
-                        tScript.image.sprite = characterAssetBundle.LoadAsset<Sprite>(cData.PORTRAIT);
+                        characterScript.image.sprite = characterAssetBundle.LoadAsset<Sprite>(cData.PORTRAIT);
                     }
                     else
                     {
-                        tScript.image.sprite = miscAssetBundle.LoadAsset<Sprite>("unknown");
+                        characterScript.image.sprite = miscAssetBundle.LoadAsset<Sprite>("unknown");
                     }
-                    tScript.textMeshPRO.text = "\n";
+                    characterScript.textMeshPRO.text = "\n";
                     if (cData.ACTOR_NAME != null)
                     {
-                        tScript.textMeshPRO.text += "<size=16>Played by <b>" + cData.ACTOR_NAME + "</b>\n\n</size>";
+                        characterScript.textMeshPRO.text += "<size=16>Played by <b>" + cData.ACTOR_NAME + "</b>\n\n</size>";
                     }
-                    tScript.textMeshPRO.text += "<size=15>" + cData.SHORT_DESC + "</size>";
-                    tScript.textMeshPROName.text = cData.NAME;
-                    characters.Add(newZoneObject);
+                    characterScript.textMeshPRO.text += "<size=15>" + cData.SHORT_DESC + "</size>";
+                    characterScript.textMeshPROName.text = cData.NAME;
+                    characters.Add(newItemObject);
                     if (dark)
                     {
-                        tScript.darkmodeImage.color = new Color(0.1f, 0.1f, 0.1f, 1.0f);
-                        tScript.textMeshPRO.color = new Color(1f, 1f, 1f, 1.0f);
+                        characterScript.darkmodeImage.color = new Color(0.1f, 0.1f, 0.1f, 1.0f);
+                        characterScript.textMeshPRO.color = new Color(1f, 1f, 1f, 1.0f);
                     }
 
                     else
                     {
-                        tScript.darkmodeImage.color = new Color(1f, 1f, 1f, 1.0f);
-                        tScript.textMeshPRO.color = new Color(0.1f, 0.1f, 0.1f, 1.0f);
+                        characterScript.darkmodeImage.color = new Color(1f, 1f, 1f, 1.0f);
+                        characterScript.textMeshPRO.color = new Color(0.1f, 0.1f, 0.1f, 1.0f);
                     }
 
-                    newZoneObject.SetActive(true);
+                    newItemObject.SetActive(true);
                     characterID[i] = cData.ID;
                     characterNames[i] = cData.NAME;
                     i++;
@@ -1197,8 +1197,8 @@ namespace GoTMap
                 var j = 1;
                 foreach (characterQuoteData cQData2 in cQData)
                 {
-                    GameObject newZoneObject = Instantiate(m_QuoteItemPrefab, quoteParent.transform, false);
-                    newZoneObject.name = "Quote Row " + j;
+                    GameObject newItemObject = Instantiate(m_QuoteItemPrefab, quoteParent.transform, false);
+                    newItemObject.name = "Quote Row " + j;
                     int tID = 0;
                     if (cQData2.CHARACTER_ID_1 != null && cQData2.CHARACTER_ID_1 != String.Empty)
                     {
@@ -1206,7 +1206,7 @@ namespace GoTMap
                     }
                     if (tID != 0)
                     {
-                        newZoneObject.transform.GetChild(2).GetChild(0).GetChild(0).GetComponent<Button>().onClick.AddListener(() => getCharInfo(tID, false));
+                        newItemObject.transform.GetChild(2).GetChild(0).GetChild(0).GetComponent<Button>().onClick.AddListener(() => getCharInfo(tID, false));
                     }
                     int tID2 = 0;
                     if (cQData2.CHARACTER_ID_2 != null && cQData2.CHARACTER_ID_2 != String.Empty)
@@ -1215,10 +1215,10 @@ namespace GoTMap
                     }
                     if (tID2 != 0)
                     {
-                        newZoneObject.transform.GetChild(2).GetChild(0).GetChild(1).GetComponent<Button>().onClick.AddListener(() => getCharInfo(tID2, false));
+                        newItemObject.transform.GetChild(2).GetChild(0).GetChild(1).GetComponent<Button>().onClick.AddListener(() => getCharInfo(tID2, false));
                     }
 
-                    Image image = newZoneObject.transform.GetChild(2).GetChild(0).GetChild(0).GetChild(0).GetComponent<Image>();
+                    Image image = newItemObject.transform.GetChild(2).GetChild(0).GetChild(0).GetChild(0).GetComponent<Image>();
                     try
                     {
                         if (cQData2.CHARACTER_ID_1 == "0")
@@ -1227,8 +1227,8 @@ namespace GoTMap
                         }
                         else if (cQData2.CHARACTER_ID_1 == null || cQData2.CHARACTER_ID_1 == String.Empty)
                         {
-                            newZoneObject.transform.GetChild(2).GetChild(0).GetChild(0).gameObject.SetActive(false);
-                            newZoneObject.GetComponent<LayoutElement>().minHeight = 128f;
+                            newItemObject.transform.GetChild(2).GetChild(0).GetChild(0).gameObject.SetActive(false);
+                            newItemObject.GetComponent<LayoutElement>().minHeight = 128f;
                         }
                         else if (cQData2.PORTRAIT1 == null)
                         {
@@ -1245,7 +1245,7 @@ namespace GoTMap
                         image.sprite = miscAssetBundle.LoadAsset<Sprite>("unknown");
                     }
 
-                    Image image2 = newZoneObject.transform.GetChild(2).GetChild(0).GetChild(1).GetChild(0).GetComponent<Image>();
+                    Image image2 = newItemObject.transform.GetChild(2).GetChild(0).GetChild(1).GetChild(0).GetComponent<Image>();
                     try
                     {
                         if (cQData2.CHARACTER_ID_2 == "0")
@@ -1254,8 +1254,8 @@ namespace GoTMap
                         }
                         else if (cQData2.CHARACTER_ID_2 == null || cQData2.CHARACTER_ID_2 == String.Empty)
                         {
-                            newZoneObject.transform.GetChild(2).GetChild(0).GetChild(1).gameObject.SetActive(false);
-                            newZoneObject.GetComponent<LayoutElement>().minHeight = 128f;
+                            newItemObject.transform.GetChild(2).GetChild(0).GetChild(1).gameObject.SetActive(false);
+                            newItemObject.GetComponent<LayoutElement>().minHeight = 128f;
                         }
                         else if (cQData2.PORTRAIT2 == null)
                         {
@@ -1271,23 +1271,23 @@ namespace GoTMap
                         Debug.Log(e);
                         image2.sprite = miscAssetBundle.LoadAsset<Sprite>("unknown");
                     }
-                    newZoneObject.transform.GetChild(2).GetChild(0).GetChild(0).GetChild(0).GetChild(0).GetChild(0).GetComponent<TextMeshProUGUI>().text = cQData2.NAME1;
-                    newZoneObject.transform.GetChild(2).GetChild(0).GetChild(1).GetChild(0).GetChild(0).GetChild(0).GetComponent<TextMeshProUGUI>().text = cQData2.NAME2;
+                    newItemObject.transform.GetChild(2).GetChild(0).GetChild(0).GetChild(0).GetChild(0).GetChild(0).GetComponent<TextMeshProUGUI>().text = cQData2.NAME1;
+                    newItemObject.transform.GetChild(2).GetChild(0).GetChild(1).GetChild(0).GetChild(0).GetChild(0).GetComponent<TextMeshProUGUI>().text = cQData2.NAME2;
 
-                    TextMeshProUGUI desc = newZoneObject.transform.GetChild(2).GetChild(1).GetComponent<TextMeshProUGUI>();
+                    TextMeshProUGUI desc = newItemObject.transform.GetChild(2).GetChild(1).GetComponent<TextMeshProUGUI>();
                     desc.text = "<size=13><b>" + cQData2.QUOTE_SOURCE + "</b>\n\n</size><size=13>" + cQData2.QUOTE + "</size>";
                     if (dark)
                     {
-                        newZoneObject.transform.GetChild(1).GetComponent<Image>().color = new Color(0.1f, 0.1f, 0.1f, 1.0f);
+                        newItemObject.transform.GetChild(1).GetComponent<Image>().color = new Color(0.1f, 0.1f, 0.1f, 1.0f);
                         desc.color = new Color(1f, 1f, 1f, 1.0f);
                     }
 
                     else
                     {
-                        newZoneObject.transform.GetChild(1).GetComponent<Image>().color = new Color(1f, 1f, 1f, 1.0f);
+                        newItemObject.transform.GetChild(1).GetComponent<Image>().color = new Color(1f, 1f, 1f, 1.0f);
                         desc.color = new Color(0.1f, 0.1f, 0.1f, 1.0f);
                     }
-                    singleQuoteRows.Add(newZoneObject);
+                    singleQuoteRows.Add(newItemObject);
                     j++;
                 }
 	        }
@@ -1379,25 +1379,25 @@ namespace GoTMap
 
             for (var j = 0; j < scriptMap2D.areaNames.Count; j++)
             {
-                GameObject newZoneObject = Instantiate(areaPrefab, areaParent.transform, false);
-                newZoneObject.name = scriptMap2D.areaNames[j];
+                GameObject newItemObject = Instantiate(areaPrefab, areaParent.transform, false);
+                newItemObject.name = scriptMap2D.areaNames[j];
                 string tName = scriptMap2D.areaNames[j];
-                newZoneObject.GetComponent<Button>().onClick.AddListener(() => getAreaInfo(tName));
-                TextMeshProUGUI desc = newZoneObject.transform.GetChild(1).GetComponent<TextMeshProUGUI>();
+                newItemObject.GetComponent<Button>().onClick.AddListener(() => getAreaInfo(tName));
+                TextMeshProUGUI desc = newItemObject.transform.GetChild(1).GetComponent<TextMeshProUGUI>();
                 desc.text = "<size=16>" + scriptMap2D.areaNames[j] + "\n</size>";
 
                 if (dark)
                 {
-                    newZoneObject.transform.GetChild(0).GetComponent<Image>().color = new Color(0.1f, 0.1f, 0.1f, 1.0f);
+                    newItemObject.transform.GetChild(0).GetComponent<Image>().color = new Color(0.1f, 0.1f, 0.1f, 1.0f);
                     desc.color = new Color(1f, 1f, 1f, 1.0f);
                 }
 
                 else
                 {
-                    newZoneObject.transform.GetChild(0).GetComponent<Image>().color = new Color(1f, 1f, 1f, 1.0f);
+                    newItemObject.transform.GetChild(0).GetComponent<Image>().color = new Color(1f, 1f, 1f, 1.0f);
                     desc.color = new Color(0.1f, 0.1f, 0.1f, 1.0f);
                 }
-                areas.Add(newZoneObject);
+                areas.Add(newItemObject);
             }
         }
 
@@ -1500,25 +1500,25 @@ namespace GoTMap
             settlements.Clear();
             for (var j = 0; j < scriptMap2D.settlementNames.Count; j++)
             {
-                GameObject newZoneObject = Instantiate(settlementPrefab, settlementParent.transform, false);
-                newZoneObject.name = scriptMap2D.settlementNames[j];
+                GameObject newItemObject = Instantiate(settlementPrefab, settlementParent.transform, false);
+                newItemObject.name = scriptMap2D.settlementNames[j];
                 string tName = scriptMap2D.settlementNames[j];
-                newZoneObject.GetComponent<Button>().onClick.AddListener(() => getSettlementInfo(tName));
-                TextMeshProUGUI desc = newZoneObject.transform.GetChild(1).GetComponent<TextMeshProUGUI>();
+                newItemObject.GetComponent<Button>().onClick.AddListener(() => getSettlementInfo(tName));
+                TextMeshProUGUI desc = newItemObject.transform.GetChild(1).GetComponent<TextMeshProUGUI>();
                 desc.text = "<size=16>" + scriptMap2D.settlementNames[j] + "\n</size>";
 
                 if (dark)
                 {
-                    newZoneObject.transform.GetChild(0).GetComponent<Image>().color = new Color(0.1f, 0.1f, 0.1f, 1.0f);
+                    newItemObject.transform.GetChild(0).GetComponent<Image>().color = new Color(0.1f, 0.1f, 0.1f, 1.0f);
                     desc.color = new Color(1f, 1f, 1f, 1.0f);
                 }
 
                 else
                 {
-                    newZoneObject.transform.GetChild(0).GetComponent<Image>().color = new Color(1f, 1f, 1f, 1.0f);
+                    newItemObject.transform.GetChild(0).GetComponent<Image>().color = new Color(1f, 1f, 1f, 1.0f);
                     desc.color = new Color(0.1f, 0.1f, 0.1f, 1.0f);
                 }
-                settlements.Add(newZoneObject);
+                settlements.Add(newItemObject);
             }
         }
 
@@ -1582,23 +1582,23 @@ namespace GoTMap
             bookChaptersCount = bData.Count;
             foreach (bookChapterData bData2 in bData)
             {
-                GameObject newZoneObject = Instantiate(settlementPrefab, chapterContent.transform, false);
-                newZoneObject.name = bData2.CHAPTER_NAME;
+                GameObject newItemObject = Instantiate(settlementPrefab, chapterContent.transform, false);
+                newItemObject.name = bData2.CHAPTER_NAME;
                 int tempID = bData2.ID;
-                newZoneObject.GetComponent<Button>().onClick.AddListener(() => goToBookChapter(tempID));
-                TextMeshProUGUI desc = newZoneObject.transform.GetChild(1).GetComponent<TextMeshProUGUI>();
+                newItemObject.GetComponent<Button>().onClick.AddListener(() => goToBookChapter(tempID));
+                TextMeshProUGUI desc = newItemObject.transform.GetChild(1).GetComponent<TextMeshProUGUI>();
                 desc.text = "<size=16>" + bData2.CHAPTER_NAME + " - " + bData2.CHAPTER_CHRONOLOGY + "\n</size>";
-                bookChapters.Add(newZoneObject);
+                bookChapters.Add(newItemObject);
                 
                 if (dark)
                 {
-                    newZoneObject.transform.GetChild(0).GetComponent<Image>().color = new Color(0.1f, 0.1f, 0.1f, 1.0f);
+                    newItemObject.transform.GetChild(0).GetComponent<Image>().color = new Color(0.1f, 0.1f, 0.1f, 1.0f);
                     desc.color = new Color(1f, 1f, 1f, 1.0f);
                 }
 
                 else
                 {
-                    newZoneObject.transform.GetChild(0).GetComponent<Image>().color = new Color(1f, 1f, 1f, 1.0f);
+                    newItemObject.transform.GetChild(0).GetComponent<Image>().color = new Color(1f, 1f, 1f, 1.0f);
                     desc.color = new Color(0.1f, 0.1f, 0.1f, 1.0f);
                 }
             }
@@ -1706,14 +1706,14 @@ namespace GoTMap
             tvSeriesParent.GetComponent<RectTransform>().offsetMin = new Vector2(tvSeriesParent.GetComponent<RectTransform>().offsetMin.x, -(epData.Count) * 145f);
             foreach (episodeData esData2 in epData)
             {
-                GameObject newZoneObject = Instantiate(episodePrefab, tvSeriesParent.transform, false);
-                newZoneObject.name = esData2.EPISODE_IMAGE;
+                GameObject newItemObject = Instantiate(episodePrefab, tvSeriesParent.transform, false);
+                newItemObject.name = esData2.EPISODE_IMAGE;
                 int tempID = esData2.ID;
-                newZoneObject.GetComponent<Button>().onClick.AddListener(() => goToEpisode(tempID));
+                newItemObject.GetComponent<Button>().onClick.AddListener(() => goToEpisode(tempID));
                 string episodeSynopsis = "<size=20><b><align=\"center\">" + esData2.EPISODE_NAME + "</align></b></size>\n\n" + esData2.EPISODE_SYNOPSIS;
                 string barTitle = "Season " + season + " Episode " + esData2.EPISODE_NUMBER;
-                newZoneObject.transform.GetChild(1).GetComponent<Button>().onClick.AddListener(() => getEpisodeInfo(tempID, episodeSynopsis, barTitle, esData2.EPISODE_IMAGE));
-                Image image = newZoneObject.transform.GetChild(0).GetComponent<Image>();
+                newItemObject.transform.GetChild(1).GetComponent<Button>().onClick.AddListener(() => getEpisodeInfo(tempID, episodeSynopsis, barTitle, esData2.EPISODE_IMAGE));
+                Image image = newItemObject.transform.GetChild(0).GetComponent<Image>();
                 try
                 {
                     image.sprite = episodeAssetBundle.LoadAsset<Sprite>(esData2.EPISODE_IMAGE);
@@ -1724,9 +1724,9 @@ namespace GoTMap
                     Debug.Log(e);
                     image.sprite = miscAssetBundle.LoadAsset<Sprite>("unknown");
                 }
-                TextMeshProUGUI desc = newZoneObject.GetComponentInChildren<TextMeshProUGUI>();
+                TextMeshProUGUI desc = newItemObject.GetComponentInChildren<TextMeshProUGUI>();
                 desc.text = "<size=15><b>S" + season + "E" + esData2.EPISODE_NUMBER + " - " + esData2.EPISODE_NAME + "</b></size>\n";
-                episodeItems.Add(newZoneObject);
+                episodeItems.Add(newItemObject);
             }
 
 	    }
@@ -1787,22 +1787,22 @@ namespace GoTMap
             charSceneInfo.Clear();
             foreach (sceneBubbleCharacterData charData in bubbleCharData)
             {
-                GameObject newZoneObject = null;
+                GameObject newItemObject = null;
                 if (charData.MAIN_CHARCTER == "1")
                 {
-                    newZoneObject = Instantiate(sceneCharPrefab, sceneMainChars.transform, false);
+                    newItemObject = Instantiate(sceneCharPrefab, sceneMainChars.transform, false);
                 }
 
                 else
                 {
-                    newZoneObject = Instantiate(sceneCharPrefab, sceneBGChars.transform, false);
+                    newItemObject = Instantiate(sceneCharPrefab, sceneBGChars.transform, false);
                 }
 
-                newZoneObject.name = charData.NAME;
+                newItemObject.name = charData.NAME;
                 int tempID = charData.CHARACTER_ID;
-                newZoneObject.GetComponentInChildren<Button>(true).onClick.AddListener(() => getCharInfo(tempID, false));
+                newItemObject.GetComponentInChildren<Button>(true).onClick.AddListener(() => getCharInfo(tempID, false));
 
-                Image image = newZoneObject.transform.GetChild(0).GetChild(0).GetComponent<Image>();
+                Image image = newItemObject.transform.GetChild(0).GetChild(0).GetComponent<Image>();
                 if (charData.PORTRAIT == "unknown")
                 {
                     image.sprite = miscAssetBundle.LoadAsset<Sprite>("unknown");
@@ -1813,13 +1813,13 @@ namespace GoTMap
                     image.sprite = characterAssetBundle.LoadAsset<Sprite>(charData.PORTRAIT);
                 }
 
-                TextMeshProUGUI desc = newZoneObject.GetComponentInChildren<TextMeshProUGUI>(true);
+                TextMeshProUGUI desc = newItemObject.GetComponentInChildren<TextMeshProUGUI>(true);
                 desc.text = "<size=15><b>" + charData.NAME + "</b>";
                 if (charData.DEAD == "1")
                 {
-                    newZoneObject.transform.GetChild(0).GetChild(0).GetChild(0).gameObject.SetActive(true);
+                    newItemObject.transform.GetChild(0).GetChild(0).GetChild(0).gameObject.SetActive(true);
                 }
-                charSceneInfo.Add(newZoneObject);
+                charSceneInfo.Add(newItemObject);
             }
         }
 
